@@ -1,0 +1,48 @@
+using System.Collections;
+
+using AlraRia.CMS.Provider.Data.SqlServer;
+using DalteRio.Core;
+using DalteRio.Core.Data;
+using DalteRio.Core.Data.Cache;
+using DalteRio.Core.Data.Provider;
+using DalteRio.Model;
+
+using AlraRia.CMS.Model;
+
+namespace AlraRia.CMS.Core
+{
+    public interface ILearningAreaDAO : ITreeDAO
+    {
+        int Insert(int publishmentSystemID, int parentID, string itemName, string itemIndexName);
+
+        int Insert(LearningAreaInfo learningClassifyInfo);
+
+        void Update(LearningAreaInfo learningClassifyInfo);
+
+        LearningAreaInfo GetInfo(int itemID);
+
+        LearningAreaInfo GetInfoByNew(int itemID);
+
+        void Delete(int deleteID);
+
+        //删除某分类下所有学习区域
+        void DeleteByClassifyID(int classifyID);
+
+        int SetDefaultInfo(int publishmentSystemID);
+
+        LearningAreaInfo GetFirstInfo();
+
+        bool IsExists(string itemName, int learningClassifyID);
+
+        ArrayList GetItemIDArrayListByParentID(int publishmentSystemID, int parentID, int learningClassifyID);
+
+
+        //获取相关级联地区
+        string getArea(int publishmentSystemID, int itemID);
+
+        void UpdateTaxis(int publishmentSystemID, int learningClassifyID, int itemID, bool isSubtract);
+        
+        ArrayList getParentArea(int LearningClassifyID);
+        ArrayList getChildArea(int parenID);
+    }
+}
