@@ -9,8 +9,8 @@ using System.Web.Http;
 
 using AlraRia.CMS.Core;
 using AlraRia.CMS.Model;
-using DalteRio.Core;
-using AlraRia.CMS.Core.DataProvider;
+using BaiRong.Core;
+using static AlraRia.CMS.Core.DataProvider;
 
 
 namespace AlraRia.API.Controllers
@@ -117,7 +117,7 @@ namespace AlraRia.API.Controllers
                     {
                         double Distance= double.Parse(getDistance(lat, lon, double.Parse(learningCentreInfo.Latitude), double.Parse(learningCentreInfo.Longitude)).ToString());
                         string Distanceinfo = "距离" + Math.Round(Distance / 1000, 1)+ "千米";
-                        if (Math.Round(Distance / 1000,1) > 10)
+                        if (Math.Round(Distance / 1000,1) <= 10)
                         {
                             list.Add(new
                             {

@@ -6,7 +6,6 @@ using BaiRong.Controls;
 
 using AlraRia.CMS.Core;
 using AlraRia.CMS.Controls;
-using AlraRia.CMS.Model.Enumerations;
 using AlraRia.CMS.Model;
 
 

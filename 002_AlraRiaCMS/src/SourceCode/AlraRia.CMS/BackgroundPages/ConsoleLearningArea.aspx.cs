@@ -8,7 +8,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.Script.Serialization;
 
 using AlraRia.CMS.Core;
-using AlraRia.CMS.Core.Security;
 using BaiRong.Controls;
 using BaiRong.Core;
 using AlraRia.CMS.Model;

@@ -7,7 +7,6 @@ using AlraRia.CMS.Controls;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using AlraRia.CMS.Model;
-using AlraRia.CMS.Core.Security;
 
 namespace AlraRia.CMS.BackgroundPages
 {

@@ -9,7 +9,6 @@ using AlraRia.CMS.Controls;
 using BaiRong.Model;
 using BaiRong.Core;
 using AlraRia.CMS.Model;
-using AlraRia.CMS.Core.Security;
 using BaiRong.Controls;
 
 namespace AlraRia.CMS.BackgroundPages

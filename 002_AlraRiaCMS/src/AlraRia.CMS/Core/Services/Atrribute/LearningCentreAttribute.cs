@@ -54,7 +54,7 @@ namespace AlraRia.CMS.Model
                     otherAttributes.Add(AddDate.ToLower());
                     otherAttributes.Add(PublishmentSystemID.ToLower());
                     otherAttributes.Add(UserName.ToLower());
-                    otherAttributes.Add(LearningClassifyID.ToLower());
+                    otherAttributes.Add(LearningAreaID.ToLower());
                     otherAttributes.Add(LearningCentreAddress.ToLower());
                     otherAttributes.Add(Explain.ToLower());
                     otherAttributes.Add(Longitude.ToLower());

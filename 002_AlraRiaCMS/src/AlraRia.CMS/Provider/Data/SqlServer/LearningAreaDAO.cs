@@ -9,8 +9,6 @@ using BaiRong.Model;
 using AlraRia.CMS.Controls;
 using AlraRia.CMS.Core;
 using AlraRia.CMS.Model;
-using AlraRia.CMS.StlParser.Cache;
-using AlraRia.CMS.StlParser.Model;
 
 namespace AlraRia.CMS.Provider.Data.SqlServer
 {

@@ -1,5 +1,5 @@
 using System.Collections;
-using DalteRio.Core.Data.Provider;
+using BaiRong.Core.Data.Provider;
 using AlraRia.CMS.Model;
 
 namespace AlraRia.CMS.Core

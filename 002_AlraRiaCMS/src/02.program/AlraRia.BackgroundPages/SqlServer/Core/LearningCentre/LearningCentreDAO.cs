@@ -4,10 +4,10 @@ using System.Data.SqlClient;
 using System.Collections;
 using System.Text;
 
-using DalteRio.Core;
-using DalteRio.Core.Data;
-using DalteRio.Core.Data.Provider;
-using DalteRio.Model;
+using BaiRong.Core;
+using BaiRong.Core.Data;
+using BaiRong.Core.Data.Provider;
+using BaiRong.Model;
 
 using AlraRia.CMS.Model;
 using AlraRia.CMS.Core;
@@ -33,7 +33,7 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
             info.Taxis = GetMaxTaxis(info.LearningCentreID, info.LearningClassifyID) + 1;
             info.BeforeExecuteNonQuery();
             IDbDataParameter[] parameters = null;
-            string sqlString = DalteRioDataProvider.TableStructureDAO.GetInsertSqlString(info.Attributes, this.TableName, ref parameters);
+            string sqlString = BaiRongDataProvider.TableStructureDAO.GetInsertSqlString(info.Attributes, this.TableName, out parameters);
 
             using (IDbConnection conn = GetConnection())
             {
@@ -44,7 +44,7 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
                     {
                         this.ExecuteNonQuery(trans, sqlString, parameters);
 
-                        itemID = DalteRioDataProvider.DatabaseDAO.GetSequence(trans, this.TableName);
+                        itemID = BaiRongDataProvider.DatabaseDAO.GetSequence(trans, this.TableName);
 
                         trans.Commit();
                     }
@@ -73,13 +73,13 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
         {
             string sqlString = $"SELECT COUNT(*) AS TotalNum FROM {this.TableName} WHERE (LearningClassifyID = {LearningClassifyID})";
 
-            return DalteRioDataProvider.DatabaseDAO.GetIntResult(sqlString);
+            return BaiRongDataProvider.DatabaseDAO.GetIntResult(sqlString);
         }
         public int GetCountByArea(int LearningAreaID)
         {
             string sqlString = $"SELECT COUNT(*) AS TotalNum FROM {this.TableName} WHERE (LearningAreaID = {LearningAreaID})";
 
-            return DalteRioDataProvider.DatabaseDAO.GetIntResult(sqlString);
+            return BaiRongDataProvider.DatabaseDAO.GetIntResult(sqlString);
         }
         /// <summary>
 		/// 更新学习中心信息
@@ -90,7 +90,7 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
 
             IDbDataParameter[] parameters = null;
 
-            string sqlString = DalteRioDataProvider.TableStructureDAO.GetUpdateSqlString(info.Attributes, this.TableName, ref parameters);
+            string sqlString = BaiRongDataProvider.TableStructureDAO.GetUpdateSqlString(info.Attributes, this.TableName, out parameters);
 
             this.ExecuteNonQuery(sqlString, parameters);
 
@@ -234,14 +234,14 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
 
             string whereString = $"WHERE LearningCentreID = {contentID}";
 
-            string sqlString = DalteRioDataProvider.TableStructureDAO.GetSelectSqlString(this.TableName, "*", whereString);
+            string sqlString = BaiRongDataProvider.TableStructureDAO.GetSelectSqlString(this.TableName, "*", whereString);
 
             using (IDataReader rdr = ExecuteReader(sqlString))
             {
                 if (rdr.Read())
                 {
                     info = new LearningCentreInfo();
-                    DalteRioDataProvider.DatabaseDAO.ReadResultsToExtendedAttributes(rdr, info);
+                    BaiRongDataProvider.DatabaseDAO.ReadResultsToExtendedAttributes(rdr, info);
                 }
                 rdr.Close();
             }
@@ -255,14 +255,14 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
 
         private DataSet GetDataSetByWhereString(string whereString)
         {
-            string sqlString = DalteRioDataProvider.TableStructureDAO.GetSelectSqlString(this.TableName, "*", whereString);
+            string sqlString = BaiRongDataProvider.TableStructureDAO.GetSelectSqlString(this.TableName, "*", whereString);
 
             return ExecuteDataset(sqlString);
         }
 
         private IEnumerable GetDataSourceByContentNumAndWhereString(int totalNum, string whereString, string orderByString)
         {
-            string sqlString = DalteRioDataProvider.TableStructureDAO.GetSelectSqlString(this.TableName, totalNum, "*", whereString, orderByString);
+            string sqlString = BaiRongDataProvider.TableStructureDAO.GetSelectSqlString(this.TableName, totalNum, "*", whereString, orderByString);
 
             return (IEnumerable)ExecuteReader(sqlString);
         }
@@ -330,7 +330,7 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
             {
                 sqlString = $"SELECT MAX(Taxis) FROM {TableName}  ";
             }
-            return DalteRioDataProvider.DatabaseDAO.GetIntResult(sqlString);
+            return BaiRongDataProvider.DatabaseDAO.GetIntResult(sqlString);
         }
 
         public string GetSortFieldName()
@@ -455,7 +455,7 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
 
             builder.Append(" ").Append(orderByString);
 
-            return DalteRioDataProvider.TableStructureDAO.GetSelectSqlString(TableName, "*", builder.ToString());
+            return BaiRongDataProvider.TableStructureDAO.GetSelectSqlString(TableName, "*", builder.ToString());
         }
 
         /// <summary>
@@ -472,7 +472,7 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
                 whereString += " and LearningCentreID <>" + learningCentreID;
             }
 
-            string sqlString = DalteRioDataProvider.TableStructureDAO.GetSelectSqlString(this.TableName, "*", whereString);
+            string sqlString = BaiRongDataProvider.TableStructureDAO.GetSelectSqlString(this.TableName, "*", whereString);
 
             using (IDataReader rdr = ExecuteReader(sqlString))
             {
@@ -501,7 +501,7 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
                 while (rdr.Read())
                 {
                     LearningCentreInfo info = new LearningCentreInfo();
-                    DalteRioDataProvider.DatabaseDAO.ReadResultsToExtendedAttributes(rdr, info);
+                    BaiRongDataProvider.DatabaseDAO.ReadResultsToExtendedAttributes(rdr, info);
                     arraylist.Add(info);
                 }
                 rdr.Close();
@@ -618,7 +618,7 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
                 while (rdr.Read())
                 {
                     LearningCentreInfo info = new LearningCentreInfo();
-                    DalteRioDataProvider.DatabaseDAO.ReadResultsToExtendedAttributes(rdr, info);
+                    BaiRongDataProvider.DatabaseDAO.ReadResultsToExtendedAttributes(rdr, info);
                     arraylist.Add(info);
                 }
                 rdr.Close();

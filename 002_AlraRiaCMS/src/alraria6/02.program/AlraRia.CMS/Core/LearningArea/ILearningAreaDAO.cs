@@ -1,11 +1,10 @@
 using System.Collections;
 
 using AlraRia.CMS.Provider.Data.SqlServer;
-using DalteRio.Core;
-using DalteRio.Core.Data;
-using DalteRio.Core.Data.Cache;
-using DalteRio.Core.Data.Provider;
-using DalteRio.Model;
+using BaiRong.Core;
+using BaiRong.Core.Data;
+using BaiRong.Core.Data.Provider;
+using BaiRong.Model;
 
 using AlraRia.CMS.Model;
 
