@@ -23,6 +23,7 @@ namespace AlraRia.CMS.BackgroundPages
         {
             if (IsForbidden) return;
 
+            learningClassifyID = TranslateUtils.ToInt(GetQueryString("LearningClassifyID"));
             //首页不允许添加
             LearningClassifyInfo pInfo = DataProvider.LearningClassifyDAO.GetFirstInfo();
             if (GetIntQueryString("LearningClassifyID") == pInfo.ItemID)
@@ -31,7 +32,6 @@ namespace AlraRia.CMS.BackgroundPages
             }
 
             PageUtils.CheckRequestParameter("ItemID");
-            learningClassifyID = TranslateUtils.ToInt(GetQueryString("LearningClassifyID"));
             returnUrl = StringUtils.ValueFromUrl(GetQueryString("ReturnUrl"));
             areaID = TranslateUtils.ToInt(GetQueryString("ItemID"));
 

@@ -56,14 +56,14 @@ namespace AlraRia.CMS.BackgroundPages.Modal
                 {
                     if (isUp)
                     {
-                        if (DataProvider.LearningCentreDAO.UpdateTaxisToUp(this.classifyID, contentID))
+                        if (!DataProvider.LearningCentreDAO.UpdateTaxisToUp(this.classifyID, contentID))
                         {
                             break;
                         }
                     }
                     else
                     {
-                        if (DataProvider.LearningCentreDAO.UpdateTaxisToDown(this.classifyID, contentID))
+                        if (!DataProvider.LearningCentreDAO.UpdateTaxisToDown(this.classifyID, contentID))
                         {
                             break;
                         }
