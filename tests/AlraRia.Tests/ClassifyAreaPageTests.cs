@@ -19,13 +19,6 @@ namespace AlraRia.Tests
             this.site = site;
         }
 
-        private static Dictionary<string, string> Fields(params string[] pairs)
-        {
-            Dictionary<string, string> fields = new Dictionary<string, string>();
-            for (int i = 0; i < pairs.Length; i += 2) fields[pairs[i]] = pairs[i + 1];
-            return fields;
-        }
-
         [Fact]
         public void ClassifyListShowsTreeMovesAndDeletes()
         {
@@ -55,20 +48,20 @@ namespace AlraRia.Tests
             string indexName = Unique("idx");
             string page = "console_learningClassifyAdd.aspx?PublishmentSystemID=0&ItemID=0&parentItemID=" + p + "&ReturnUrl=x";
             string html = site.Get(page);
-            Assert.Contains("分类添加成功", site.PostBackText(page, html, Fields("ParentItemID", p.ToString(), "ItemName", "新分类", "ItemIndexName", indexName, "Submit", "确 定")));
+            Assert.Contains("分类添加成功", site.PostBackText(page, html, SiteFixture.Fields("ParentItemID", p.ToString(), "ItemName", "新分类", "ItemIndexName", indexName, "Submit", "确 定")));
             LearningClassifyInfo added = (LearningClassifyInfo)DataProvider.LearningClassifyDAO.GetInfoList(p)[0];
             Assert.Equal("新分类", added.ItemName);
 
-            Assert.Contains("分类编码已存在", site.PostBackText(page, html, Fields("ParentItemID", p.ToString(), "ItemName", "又一个", "ItemIndexName", indexName, "Submit", "确 定")));
+            Assert.Contains("分类编码已存在", site.PostBackText(page, html, SiteFixture.Fields("ParentItemID", p.ToString(), "ItemName", "又一个", "ItemIndexName", indexName, "Submit", "确 定")));
 
             page = "console_learningClassifyAdd.aspx?PublishmentSystemID=0&ItemID=" + added.ItemID + "&ReturnUrl=x";
             html = site.Get(page);
-            Assert.Contains("分类添加成功", site.PostBackText(page, html, Fields("ParentItemID", p.ToString(), "ItemName", "改名", "ItemIndexName", indexName, "Submit", "确 定")));
+            Assert.Contains("分类添加成功", site.PostBackText(page, html, SiteFixture.Fields("ParentItemID", p.ToString(), "ItemName", "改名", "ItemIndexName", indexName, "Submit", "确 定")));
             Assert.Equal("改名", DataProvider.LearningClassifyDAO.GetInfo(added.ItemID).ItemName);
 
             page = "console_learningClassifyAdd.aspx?PublishmentSystemID=0&ItemID=" + p + "&parentItemID=" + p + "&ReturnUrl=x";
             html = site.Get(page);
-            Assert.Contains("不成为自己的下级", site.PostBackText(page, html, Fields("ParentItemID", p.ToString(), "ItemName", "改名", "ItemIndexName", Unique("i"), "Submit", "确 定")));
+            Assert.Contains("不成为自己的下级", site.PostBackText(page, html, SiteFixture.Fields("ParentItemID", p.ToString(), "ItemName", "改名", "ItemIndexName", Unique("i"), "Submit", "确 定")));
         }
 
         [Fact]
@@ -97,19 +90,19 @@ namespace AlraRia.Tests
             int top = NewArea(c);
             string page = "console_learningAreaAdd.aspx?PublishmentSystemID=0&ItemID=0&LearningClassifyID=" + c + "&ReturnUrl=x";
             string html = site.Get(page);
-            Assert.Contains("区域添加成功", site.PostBackText(page, html, Fields("ParentItemID", top.ToString(), "tbItemName", "东区", "Submit", "确 定")));
+            Assert.Contains("区域添加成功", site.PostBackText(page, html, SiteFixture.Fields("ParentItemID", top.ToString(), "tbItemName", "东区", "Submit", "确 定")));
             int added = (int)DataProvider.LearningAreaDAO.GetItemIDArrayListByParentID(0, top, c)[0];
             Assert.Equal("东区", DataProvider.LearningAreaDAO.GetInfo(added).ItemName);
 
-            Assert.Contains("区域名称已存在", site.PostBackText(page, html, Fields("ParentItemID", "0", "tbItemName", "东区", "Submit", "确 定")));
+            Assert.Contains("区域名称已存在", site.PostBackText(page, html, SiteFixture.Fields("ParentItemID", "0", "tbItemName", "东区", "Submit", "确 定")));
 
             string rootPage = "console_learningAreaAdd.aspx?PublishmentSystemID=0&ItemID=0&LearningClassifyID=" + RootID + "&ReturnUrl=x";
-            Assert.Contains("请选择分类", site.PostBackText(rootPage, site.Get(rootPage), Fields("tbItemName", Unique("区"), "Submit", "确 定")));
+            Assert.Contains("请选择分类", site.PostBackText(rootPage, site.Get(rootPage), SiteFixture.Fields("tbItemName", Unique("区"), "Submit", "确 定")));
 
             page = "console_learningAreaAdd.aspx?PublishmentSystemID=0&ItemID=" + added + "&LearningClassifyID=" + c + "&ReturnUrl=x";
             html = site.Get(page);
-            Assert.Contains("不成为自己的下级", site.PostBackText(page, html, Fields("ParentItemID", added.ToString(), "tbItemName", "东区", "Submit", "确 定")));
-            Assert.Contains("区域修改成功", site.PostBackText(page, html, Fields("ParentItemID", "0", "tbItemName", "西区", "Submit", "确 定")));
+            Assert.Contains("不成为自己的下级", site.PostBackText(page, html, SiteFixture.Fields("ParentItemID", added.ToString(), "tbItemName", "东区", "Submit", "确 定")));
+            Assert.Contains("区域修改成功", site.PostBackText(page, html, SiteFixture.Fields("ParentItemID", "0", "tbItemName", "西区", "Submit", "确 定")));
             Assert.Equal(0, DataProvider.LearningAreaDAO.GetInfo(added).ParentID);
         }
 

@@ -110,7 +110,7 @@ namespace AlraRia.Tests
 
         public void Dispose()
         {
-            Process.Start("kill", "-TERM -- -" + process.Id).WaitForExit();
+            Process.Start("bash", "-c \"kill -TERM -- -" + process.Id + "\"").WaitForExit();
             process.WaitForExit(30000);
         }
 
@@ -132,14 +132,28 @@ namespace AlraRia.Tests
             return new JavaScriptSerializer().DeserializeObject(Get(page));
         }
 
-        //以页面自己的隐藏字段回发表单；fields 为用户填写或选择的值
-        public HttpResponseMessage PostBack(string page, string html, Dictionary<string, string> fields)
+        public static Dictionary<string, string> Fields(params string[] pairs)
+        {
+            Dictionary<string, string> fields = new Dictionary<string, string>();
+            for (int i = 0; i < pairs.Length; i += 2) fields[pairs[i]] = pairs[i + 1];
+            return fields;
+        }
+
+        //页面自己的隐藏字段（__VIEWSTATE、__EVENTVALIDATION 等）
+        public static Dictionary<string, string> HiddenFields(string html)
         {
             Dictionary<string, string> form = new Dictionary<string, string>();
             foreach (Match match in Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
             {
                 form[match.Groups[1].Value] = WebUtility.HtmlDecode(match.Groups[2].Value);
             }
+            return form;
+        }
+
+        //以页面自己的隐藏字段回发表单；fields 为用户填写或选择的值
+        public HttpResponseMessage PostBack(string page, string html, Dictionary<string, string> fields)
+        {
+            Dictionary<string, string> form = HiddenFields(html);
             foreach (KeyValuePair<string, string> field in fields) form[field.Key] = field.Value;
             return Client.PostAsync(BaseUrl + "/cms/" + page, new FormUrlEncodedContent(form)).Result;
         }

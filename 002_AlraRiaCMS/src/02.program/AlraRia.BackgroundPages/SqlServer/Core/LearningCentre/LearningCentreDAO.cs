@@ -186,18 +186,15 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
             foreach (string id in deleteIDArrayList)
             {
                 info = this.GetContentInfo(TranslateUtils.ToInt(id));
-                contentNum = this.GetCount(info.LearningClassifyID) - 1;
+                this.ExecuteNonQuery($"DELETE FROM {TableName} WHERE LearningCentreID = {info.LearningCentreID}");
+                contentNum = this.GetCount(info.LearningClassifyID);
                 classify = DataProvider.LearningClassifyDAO.GetInfo(info.LearningClassifyID);
                 DataProvider.LearningClassifyDAO.UpdateContentNum(classify.PublishmentSystemID, info.LearningClassifyID, contentNum);
-                contentNum = this.GetCountByArea(info.LearningAreaID) - 1;
+                contentNum = this.GetCountByArea(info.LearningAreaID);
                 DataProvider.LearningAreaDAO.GetInfo(info.LearningAreaID);
                 DataProvider.LearningAreaDAO.UpdateContentNum(classify.PublishmentSystemID, info.LearningAreaID, contentNum);
 
             }
-
-            string sqlString = $"DELETE FROM {TableName} WHERE LearningCentreID IN ({TranslateUtils.ObjectCollectionToSqlInStringWithoutQuote(ToIntArrayList(deleteIDArrayList))})";
-
-            this.ExecuteNonQuery(sqlString);
         }
         /// <summary>
         /// 删除学习中心
