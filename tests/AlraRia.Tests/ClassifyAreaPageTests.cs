@@ -28,7 +28,7 @@ namespace AlraRia.Tests
             int centre = NewCentre(a, area);
 
             string html = site.Get("console_learningClassify.aspx");
-            Assert.Contains("value=\"" + b + "\"", html);
+            Assert.Contains("name=\"ItemIDCollection\" value=\"" + b + "\"", html);
             Assert.Single(DataProvider.LearningClassifyDAO.GetInfoList(0));
             Assert.Equal("全部分类", DataProvider.LearningClassifyDAO.GetFirstInfo().ItemName);
 
@@ -73,7 +73,7 @@ namespace AlraRia.Tests
             NewCentre(c, x1);
 
             string html = site.Get("console_learningArea.aspx?LearningClassifyID=" + c);
-            Assert.Contains("value=\"" + x1 + "\"", html);
+            Assert.Contains("name=\"ItemIDCollection\" value=\"" + x1 + "\"", html);
             Assert.Contains(DataProvider.LearningAreaDAO.GetInfo(x1).ItemName + "</td><td>1</td>", html);
 
             Assert.Equal(HttpStatusCode.Found, SiteFixture.Client.GetAsync(site.BaseUrl + "/cms/console_learningArea.aspx?ItemID=" + y + "&LearningClassifyID=" + c + "&Subtract=True").Result.StatusCode);
