@@ -9,6 +9,7 @@ PORT=${PORT:-8080}
 FCGI_PORT=${FCGI_PORT:-$((PORT + 1))}
 
 dotnet build AlraRia.slnx -nologo -v q
+mkdir -p site/App_Data
 if [ ! -f site/App_Data/alraria.db ]; then
   mono site/bin/SqlServerStandIn.exe "Data Source=site/App_Data/alraria.db" 002_AlraRiaCMS/sql/alraria_learning.sql
 fi

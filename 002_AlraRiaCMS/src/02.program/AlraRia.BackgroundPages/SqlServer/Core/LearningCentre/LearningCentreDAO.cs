@@ -86,6 +86,7 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
 		/// </summary>
 		public void Update(LearningCentreInfo info)
         {
+            LearningCentreInfo oldInfo = this.GetContentInfo(info.LearningCentreID);
             info.BeforeExecuteNonQuery();
 
             IDbDataParameter[] parameters = null;
@@ -101,6 +102,9 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
             contentNum = this.GetCountByArea(info.LearningAreaID);
             DataProvider.LearningAreaDAO.GetInfo(info.LearningAreaID);
             DataProvider.LearningAreaDAO.UpdateContentNum(classify.PublishmentSystemID, info.LearningAreaID, contentNum);
+            //修改前的分类与区域
+            DataProvider.LearningClassifyDAO.UpdateContentNum(classify.PublishmentSystemID, oldInfo.LearningClassifyID, this.GetCount(oldInfo.LearningClassifyID));
+            DataProvider.LearningAreaDAO.UpdateContentNum(classify.PublishmentSystemID, oldInfo.LearningAreaID, this.GetCountByArea(oldInfo.LearningAreaID));
         }
 
         public bool UpdateTaxisToUp(int LearningClassifyID, int contentID)
