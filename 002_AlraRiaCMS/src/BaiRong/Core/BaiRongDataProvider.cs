@@ -18,9 +18,11 @@ namespace BaiRong.Core
             get { return Settings.ConnectionString; }
         }
 
+        private static DbProviderFactory factory;
+
         public static DbProviderFactory Factory
         {
-            get { return DbProviderFactories.GetFactory(Settings.ProviderName); }
+            get { return factory ?? (factory = DbProviderFactories.GetFactory(Settings.ProviderName)); }
         }
 
         public static EDatabaseType DatabaseType

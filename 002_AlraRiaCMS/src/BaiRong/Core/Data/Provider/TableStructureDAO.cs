@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Data;
-using System.Text;
 using BaiRong.Core.Data;
 
 namespace BaiRong.Core.Data.Provider
@@ -53,11 +52,10 @@ namespace BaiRong.Core.Data.Provider
             return Convert.ChangeType(value, type);
         }
 
-        public string GetInsertSqlString(NameValueCollection attributes, string tableName, out IDbDataParameter[] parms)
+        //属性中有值的列（标识列除外）及其参数
+        private List<string> GetColumnParameters(NameValueCollection attributes, TableColumns columns, List<IDbDataParameter> parameters)
         {
-            TableColumns columns = GetTableColumns(tableName);
             List<string> names = new List<string>();
-            List<IDbDataParameter> parameters = new List<IDbDataParameter>();
             for (int i = 0; i < columns.Names.Count; i++)
             {
                 string value = attributes[columns.Names[i]];
@@ -65,6 +63,13 @@ namespace BaiRong.Core.Data.Provider
                 names.Add(columns.Names[i]);
                 parameters.Add(GetParameter("@" + columns.Names[i], ToColumnValue(value, columns.Types[i])));
             }
+            return names;
+        }
+
+        public string GetInsertSqlString(NameValueCollection attributes, string tableName, out IDbDataParameter[] parms)
+        {
+            List<IDbDataParameter> parameters = new List<IDbDataParameter>();
+            List<string> names = GetColumnParameters(attributes, GetTableColumns(tableName), parameters);
             parms = parameters.ToArray();
             return string.Format("INSERT INTO {0} ({1}) VALUES (@{2})", tableName, string.Join(", ", names), string.Join(", @", names));
         }
@@ -72,18 +77,11 @@ namespace BaiRong.Core.Data.Provider
         public string GetUpdateSqlString(NameValueCollection attributes, string tableName, out IDbDataParameter[] parms)
         {
             TableColumns columns = GetTableColumns(tableName);
-            StringBuilder builder = new StringBuilder();
             List<IDbDataParameter> parameters = new List<IDbDataParameter>();
-            for (int i = 0; i < columns.Names.Count; i++)
-            {
-                string value = attributes[columns.Names[i]];
-                if (value == null) continue;
-                builder.Append(builder.Length == 0 ? string.Empty : ", ").AppendFormat("{0} = @{0}", columns.Names[i]);
-                parameters.Add(GetParameter("@" + columns.Names[i], ToColumnValue(value, columns.Types[i])));
-            }
+            List<string> names = GetColumnParameters(attributes, columns, parameters);
             parameters.Add(GetParameter("@" + columns.IdentityColumn, TranslateUtils.ToInt(attributes[columns.IdentityColumn])));
             parms = parameters.ToArray();
-            return string.Format("UPDATE {0} SET {1} WHERE {2} = @{2}", tableName, builder, columns.IdentityColumn);
+            return string.Format("UPDATE {0} SET {1} WHERE {2} = @{2}", tableName, string.Join(", ", names.ConvertAll(name => name + " = @" + name)), columns.IdentityColumn);
         }
 
         public string GetSelectSqlString(string tableName, string columns, string whereString)

@@ -54,8 +54,13 @@ namespace BaiRong.Core.Data.Provider
 
         public TreeBaseItem GetItemInfo(int publishmentSystemID, int itemID)
         {
+            return GetItemInfo(string.Format("SELECT * FROM {0} WHERE ItemID = {1}", tableName, itemID));
+        }
+
+        private TreeBaseItem GetItemInfo(string sqlString)
+        {
             TreeBaseItem info = null;
-            using (IDataReader rdr = ExecuteReader(string.Format("SELECT * FROM {0} WHERE ItemID = {1}", tableName, itemID)))
+            using (IDataReader rdr = ExecuteReader(sqlString))
             {
                 if (rdr.Read())
                 {
@@ -217,17 +222,7 @@ namespace BaiRong.Core.Data.Provider
             UpdateWholeTaxisByPublishmentSystemID(selectedInfo.PublishmentSystemID);
             selectedInfo = GetItemInfo(publishmentSystemID, itemID);
 
-            TreeBaseItem otherInfo = null;
-            string sqlString = string.Format("SELECT TOP 1 * FROM {0} WHERE ParentID = {1} AND PublishmentSystemID = {2} AND Taxis {3} {4} ORDER BY Taxis {5}", tableName, selectedInfo.ParentID, selectedInfo.PublishmentSystemID, isSubtract ? "<" : ">", selectedInfo.Taxis, isSubtract ? "DESC" : "ASC");
-            using (IDataReader rdr = ExecuteReader(sqlString))
-            {
-                if (rdr.Read())
-                {
-                    otherInfo = new TreeBaseItem();
-                    BaiRongDataProvider.DatabaseDAO.ReadResultsToExtendedAttributes(rdr, otherInfo);
-                }
-                rdr.Close();
-            }
+            TreeBaseItem otherInfo = GetItemInfo(string.Format("SELECT TOP 1 * FROM {0} WHERE ParentID = {1} AND PublishmentSystemID = {2} AND Taxis {3} {4} ORDER BY Taxis {5}", tableName, selectedInfo.ParentID, selectedInfo.PublishmentSystemID, isSubtract ? "<" : ">", selectedInfo.Taxis, isSubtract ? "DESC" : "ASC"));
             if (otherInfo == null) return;
 
             int direction = isSubtract ? -1 : 1;
