@@ -56,24 +56,44 @@ namespace AlraRia.Tests
             Assert.Equal(Classify(p).Taxis + 1, Classify(b).Taxis);
         }
 
-        [Fact]
-        public void AreaTreeMovesAndDeletesWithSubAreas()
+        //编辑页保存区域：上级区域不变
+        private static void EditArea(int id)
         {
-            int c = NewClassify();
+            LearningAreaInfo info = Area(id);
+            info.ItemName = Unique("改名");
+            DataProvider.LearningAreaDAO.Update(info);
+        }
+
+        [Fact]
+        public void AreaTreeMovesAndDeletesWithSubAreasWithinItsClassify()
+        {
+            ILearningAreaDAO dao = DataProvider.LearningAreaDAO;
+            int c = NewClassify(), other = NewClassify();
             int x = NewArea(c);
-            int x1 = NewArea(c, x);
             int y = NewArea(c);
+            int x1 = NewArea(c, x);
+            ArrayList otherAreas = new ArrayList { NewArea(other), NewArea(other), NewArea(other) };
 
             Assert.Equal(x.ToString(), Area(x1).ParentsPath);
             Assert.Equal(1, Area(x).ChildrenCount);
 
-            DataProvider.LearningAreaDAO.UpdateTaxis(0, c, y, true);
-            Assert.Equal(new ArrayList { y, x }, DataProvider.LearningAreaDAO.GetItemIDArrayListByParentID(0, 0, c));
-            Assert.True(Area(x1).Taxis > Area(x).Taxis);
+            EditArea(y);
+            dao.UpdateTaxis(0, c, x, false);
+            Assert.Equal(new ArrayList { y, x }, dao.GetItemIDArrayListByParentID(0, 0, c));
+            Assert.Equal(Area(x).Taxis + 1, Area(x1).Taxis);
+            dao.UpdateTaxis(0, c, x, true);
+            Assert.Equal(new ArrayList { x, y }, dao.GetItemIDArrayListByParentID(0, 0, c));
+            Assert.Equal(new[] { 1, 2, 3 }, new[] { x, x1, y }.Select(id => Area(id).Taxis));
 
-            DataProvider.LearningAreaDAO.Delete(x);
+            EditArea(x);
+            dao.UpdateTaxis(0, c, y, false);
+            Assert.Equal(new ArrayList { x, y }, dao.GetItemIDArrayListByParentID(0, 0, c));
+            Assert.Equal(Area(x).Taxis + 1, Area(x1).Taxis);
+
+            dao.Delete(x);
             Assert.Null(Area(x1));
-            Assert.Equal(new ArrayList { y }, DataProvider.LearningAreaDAO.GetItemIDArrayListByParentID(0, 0, c));
+            Assert.Equal(new ArrayList { y }, dao.GetItemIDArrayListByParentID(0, 0, c));
+            Assert.Equal(otherAreas, dao.GetItemIDArrayListByParentID(0, 0, other));
         }
 
         [Fact]
@@ -114,7 +134,7 @@ namespace AlraRia.Tests
         {
             int c = NewClassify();
             int top = NewArea(c), child = NewArea(c, top), grand = NewArea(c, child), other = NewArea(c);
-            NewCentre(c, top, name: "top" + c);
+            int first = NewCentre(c, top, name: "top" + c);
             NewCentre(c, child, lat: "30.55", name: "child" + c);
             NewCentre(c, grand, lat: "31.5", name: "grand" + c);
             NewCentre(c, other, name: "other" + c);
@@ -123,6 +143,8 @@ namespace AlraRia.Tests
             Assert.Equal(new[] { "child" + c }, Names(DataProvider.LearningCentreDAO.GetInfoList(c, top, child)));
             Assert.Equal(new[] { "top" + c, "child" + c, "other" + c }, Names(DataProvider.LearningCentreDAO.GetInfoList(c, 30.4, 30.6, 114.2, 114.4)));
 
+            DataProvider.LearningCentreDAO.UpdateTaxisToUp(c, first);
+            DataProvider.LearningCentreDAO.UpdateTaxisToUp(c, first);
             Assert.Equal(new[] { "top" + c, "child" + c }, Names(DataProvider.LearningCentreDAO.GetInfoListByPage(c, top, 0, 2, 1)));
             Assert.Equal(new[] { "grand" + c }, Names(DataProvider.LearningCentreDAO.GetInfoListByPage(c, top, 0, 2, 2)));
         }

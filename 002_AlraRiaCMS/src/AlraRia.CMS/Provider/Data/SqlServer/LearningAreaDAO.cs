@@ -18,7 +18,7 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
 
         public const string PARM_LEARNING_CLASSIFY_ID = "@LearningClassifyID";
 
-        public LearningAreaDAO() : base(TABLE_NAME) { }
+        public LearningAreaDAO() : base(TABLE_NAME, "LearningClassifyID") { }
 
         private void Insert(LearningAreaInfo parentInfo, LearningAreaInfo info, IDbTransaction trans)
 		{
@@ -293,7 +293,7 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
 					{
 						removedNum = base.ExecuteNonQuery(trans, SQL_DELETE);
 
-						string SQL_UPDATE_TAXIS = string.Format("UPDATE {3} SET Taxis = Taxis - {0} WHERE (Taxis > {1}) AND (PublishmentSystemID = {2})", removedNum, info.Taxis, info.PublishmentSystemID, TABLE_NAME);
+						string SQL_UPDATE_TAXIS = string.Format("UPDATE {3} SET Taxis = Taxis - {0} WHERE (Taxis > {1}) AND (PublishmentSystemID = {2} and LearningClassifyID={4})", removedNum, info.Taxis, info.PublishmentSystemID, TABLE_NAME, info.LearningClassifyID);
 						base.ExecuteNonQuery(trans, SQL_UPDATE_TAXIS);
 
 						trans.Commit();
@@ -448,6 +448,7 @@ ORDER BY Taxis",
             if (selectedInfo == null) return;
 
 			UpdateWholeTaxisByPublishmentSystemID(selectedInfo.PublishmentSystemID);
+			selectedInfo = GetInfo(selectedItemID);
 
 			int lowerID = 0;
 			int lowerChildrenCount = 0;
@@ -522,6 +523,7 @@ ORDER BY Taxis DESC", TABLE_NAME);
             if (selectedInfo == null) return;
 
 			UpdateWholeTaxisByPublishmentSystemID(selectedInfo.PublishmentSystemID);
+			selectedInfo = GetInfo(selectedItemID);
 
             int topID = 0;
             int topChildrenCount = 0;

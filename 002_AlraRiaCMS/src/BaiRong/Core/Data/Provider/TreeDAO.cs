@@ -32,10 +32,13 @@ namespace BaiRong.Core.Data.Provider
         public const string PARM_PUBLISHMENT_SYSTEM_ID = "@PublishmentSystemID";
 
         private readonly string tableName;
+        private readonly string taxisGroupColumn;
 
-        public TreeDAO(string tableName)
+        //taxisGroupColumn：Taxis 在此列相同的各项内编号（区域表按分类）
+        public TreeDAO(string tableName, string taxisGroupColumn = "PublishmentSystemID")
         {
             this.tableName = tableName;
+            this.taxisGroupColumn = taxisGroupColumn;
         }
 
         private ArrayList GetIntArrayList(string sqlString)
@@ -146,14 +149,15 @@ namespace BaiRong.Core.Data.Provider
             }
         }
 
-        //每棵树（无上级之项及其后代）内按先序连续编号，树根的 Taxis 不变
+        //每组（taxisGroupColumn 相同之项）内从 1 起按先序连续编号，同级保持原有顺序
         public void UpdateWholeTaxisByPublishmentSystemID(int publishmentSystemID)
         {
             ArrayList itemIDs = new ArrayList();
             Hashtable taxis = new Hashtable();
             Hashtable parents = new Hashtable();
             Hashtable children = new Hashtable();
-            using (IDataReader rdr = ExecuteReader(string.Format("SELECT ItemID, ParentID, Taxis FROM {0} WHERE PublishmentSystemID = {1} ORDER BY Taxis, ItemID", tableName, publishmentSystemID)))
+            Hashtable groups = new Hashtable();
+            using (IDataReader rdr = ExecuteReader(string.Format("SELECT ItemID, ParentID, Taxis, {2} FROM {0} WHERE PublishmentSystemID = {1} ORDER BY Taxis, ItemID", tableName, publishmentSystemID, taxisGroupColumn)))
             {
                 while (rdr.Read())
                 {
@@ -161,17 +165,19 @@ namespace BaiRong.Core.Data.Provider
                     itemIDs.Add(itemID);
                     parents[itemID] = Convert.ToInt32(rdr[1]);
                     taxis[itemID] = Convert.ToInt32(rdr[2]);
+                    groups[itemID] = Convert.ToInt32(rdr[3]);
                     if (children[parents[itemID]] == null) children[parents[itemID]] = new ArrayList();
                     ((ArrayList)children[parents[itemID]]).Add(itemID);
                 }
                 rdr.Close();
             }
             StringBuilder builder = new StringBuilder();
+            Hashtable lastTaxis = new Hashtable();
             foreach (int itemID in itemIDs)
             {
                 if (!taxis.ContainsKey(parents[itemID]))
                 {
-                    UpdateWholeTaxis(itemID, int.MinValue, taxis, children, builder);
+                    lastTaxis[groups[itemID]] = UpdateWholeTaxis(itemID, Convert.ToInt32(lastTaxis[groups[itemID]]), taxis, children, builder);
                 }
             }
             if (builder.Length > 0)
@@ -182,10 +188,9 @@ namespace BaiRong.Core.Data.Provider
 
         private int UpdateWholeTaxis(int itemID, int previousTaxis, Hashtable taxis, Hashtable children, StringBuilder builder)
         {
-            int theTaxis = (int)taxis[itemID];
-            if (previousTaxis != int.MinValue && theTaxis != previousTaxis + 1)
+            int theTaxis = previousTaxis + 1;
+            if ((int)taxis[itemID] != theTaxis)
             {
-                theTaxis = previousTaxis + 1;
                 builder.AppendFormat("UPDATE {0} SET Taxis = {1} WHERE ItemID = {2};", tableName, theTaxis, itemID);
             }
             if (children[itemID] != null)

@@ -610,7 +610,7 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
             }
 
             ArrayList arraylist = new ArrayList();
-            string orderByString = " ORDER BY Taxis";
+            string orderByString = " ORDER BY LearningCentreID";
 
             string sqlString = $"SELECT TOP {pageNum} * FROM {TableName} WHERE LearningCentreID >(  SELECT ISNULL(MAX(LearningCentreID),0)  FROM  (  SELECT TOP ({pageNum}*({pageIndex}-1)) LearningCentreID FROM {TableName} where 1=1 {builder.ToString()} ORDER BY LearningCentreID ) A  ) {builder.ToString()}    ";
             sqlString = sqlString + orderByString;
