@@ -65,7 +65,7 @@ namespace AlraRia.Tests
         }
 
         [Fact]
-        public void AreaTreeMovesAndDeletesWithSubAreasWithinItsClassify()
+        public void AreaTreeMovesAndDeletesWithSubAreas()
         {
             ILearningAreaDAO dao = DataProvider.LearningAreaDAO;
             int c = NewClassify(), other = NewClassify();
