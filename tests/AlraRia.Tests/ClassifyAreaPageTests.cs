@@ -62,6 +62,11 @@ namespace AlraRia.Tests
             page = "console_learningClassifyAdd.aspx?PublishmentSystemID=0&ItemID=" + p + "&parentItemID=" + p + "&ReturnUrl=x";
             html = site.Get(page);
             Assert.Contains("不成为自己的下级", site.PostBackText(page, html, SiteFixture.Fields("ParentItemID", p.ToString(), "ItemName", "改名", "ItemIndexName", Unique("i"), "Submit", "确 定")));
+
+            int q = NewClassify();
+            page = "console_learningClassifyAdd.aspx?PublishmentSystemID=0&ItemID=" + p + "&parentItemID=" + q + "&ReturnUrl=x";
+            Assert.Contains("分类添加成功", site.PostBackText(page, site.Get(page), SiteFixture.Fields("ParentItemID", q.ToString(), "ItemName", "移到", "ItemIndexName", Unique("i"), "Submit", "确 定")));
+            Assert.Equal(RootID + "," + q + "," + p, DataProvider.LearningClassifyDAO.GetInfo(added.ItemID).ParentsPath);
         }
 
         [Fact]
@@ -95,6 +100,7 @@ namespace AlraRia.Tests
             Assert.Equal("东区", DataProvider.LearningAreaDAO.GetInfo(added).ItemName);
 
             Assert.Contains("区域名称已存在", site.PostBackText(page, html, SiteFixture.Fields("ParentItemID", "0", "tbItemName", "东区", "Submit", "确 定")));
+            Assert.Contains("区域名称已存在", site.PostBackText(page, html, SiteFixture.Fields("ParentItemID", "0", "tbItemName", " 东区 ", "Submit", "确 定")));
 
             string rootPage = "console_learningAreaAdd.aspx?PublishmentSystemID=0&ItemID=0&LearningClassifyID=" + RootID + "&ReturnUrl=x";
             Assert.Contains("请选择分类", site.PostBackText(rootPage, site.Get(rootPage), SiteFixture.Fields("tbItemName", Unique("区"), "Submit", "确 定")));

@@ -76,16 +76,19 @@ namespace AlraRia.Tests
 
             Assert.Equal(x.ToString(), Area(x1).ParentsPath);
             Assert.Equal(1, Area(x).ChildrenCount);
+            Assert.True(Area(y).IsLastItem);
 
             EditArea(y);
             dao.UpdateTaxis(0, c, x, false);
             Assert.Equal(new ArrayList { y, x }, dao.GetItemIDArrayListByParentID(0, 0, c));
             Assert.Equal(Area(x).Taxis + 1, Area(x1).Taxis);
+            Assert.True(Area(x).IsLastItem && Area((int)otherAreas[2]).IsLastItem);
             dao.UpdateTaxis(0, c, x, true);
             Assert.Equal(new ArrayList { x, y }, dao.GetItemIDArrayListByParentID(0, 0, c));
             Assert.Equal(new[] { 1, 2, 3 }, new[] { x, x1, y }.Select(id => Area(id).Taxis));
 
             EditArea(x);
+            Assert.Equal(new ArrayList { x, y }, dao.GetItemIDArrayListByParentID(0, 0, c));
             dao.UpdateTaxis(0, c, y, false);
             Assert.Equal(new ArrayList { x, y }, dao.GetItemIDArrayListByParentID(0, 0, c));
             Assert.Equal(Area(x).Taxis + 1, Area(x1).Taxis);
@@ -94,6 +97,9 @@ namespace AlraRia.Tests
             Assert.Null(Area(x1));
             Assert.Equal(new ArrayList { y }, dao.GetItemIDArrayListByParentID(0, 0, c));
             Assert.Equal(otherAreas, dao.GetItemIDArrayListByParentID(0, 0, other));
+
+            //不属于任何分类的顶级区域
+            Assert.True(Area(dao.Insert(0, 0, Unique("区域"), string.Empty)).Taxis > 0);
         }
 
         [Fact]

@@ -107,7 +107,7 @@ namespace AlraRia.API.Controllers
                     string m1 = RequestUtils.GetQueryString("Lat");
                     double lat = Convert.ToDouble(m1);
                     double lon = Convert.ToDouble(RequestUtils.GetQueryString("Lon"));
-                    double raidus = Convert.ToInt64(RequestUtils.GetQueryString("Raidus"));
+                    double raidus = Convert.ToDouble(RequestUtils.GetQueryString("Raidus"));
                     getAround(lat, lon, raidus, out double minLat, out double maxLat, out double minLng, out double maxLng);
 
                     var learningCentreInfoArrayList = LearningCentreDAO.GetInfoList(classifyID, minLat, maxLat, minLng, maxLng);
@@ -296,15 +296,15 @@ namespace AlraRia.API.Controllers
         public double getDistance(double lat_a, double lng_a, double lat_b, double lng_b)
         {
             double a1, b1, c1, s1;
-            double radLa = lat_a / 57.2940041824623;
-            double radLb = lng_a / 57.2940041824623;
-            double radRa = lat_b / 57.2940041824623;
-            double radRb = lng_b / 57.2940041824623;
+            double radLa = lat_a * Math.PI / 180;
+            double radLb = lng_a * Math.PI / 180;
+            double radRa = lat_b * Math.PI / 180;
+            double radRb = lng_b * Math.PI / 180;
             //大地参考系类型不同，计算出来的距离也会不同
             a1 = Math.Cos(radLa) * Math.Cos(radLb) * Math.Cos(radRa) * Math.Cos(radRb);
             b1 = Math.Cos(radLa) * Math.Sin(radLb) * Math.Cos(radRa) * Math.Sin(radRb);
             c1 = Math.Sin(radLa) * Math.Sin(radRa);
-            s1 = Math.Acos(a1 + b1 + c1) * 6366000;
+            s1 = Math.Acos(Math.Min(1, a1 + b1 + c1)) * 6366000;
 
             return s1;
         }

@@ -40,6 +40,7 @@ namespace AlraRia.CMS.BackgroundPages.Modal
                 
                 TreeManager.AddListItems(ParentItemID.Items, PublishmentSystemID, 0, true, false, "LearningClassify");
                 ControlUtils.SelectListItems(ParentItemID, classifyID);
+                ParentItemID_SelectedIndexChanged(ParentItemID, EventArgs.Empty);
             }
         }
         public void ParentItemID_SelectedIndexChanged(object sender, EventArgs e)

@@ -36,10 +36,10 @@ namespace BaiRong.Core
             }
         }
 
-        //去掉 HTML 标记
+        //去掉 HTML 标记（包括末尾未闭合的标记）
         public static string FilterXSS(string html)
         {
-            return Regex.Replace(html ?? string.Empty, "<[^>]*>", string.Empty);
+            return Regex.Replace(html ?? string.Empty, "<[^>]*>|<[a-zA-Z/!?][^>]*$", string.Empty);
         }
     }
 }

@@ -73,7 +73,15 @@ namespace BaiRong.Core.Data
         public IDataReader ExecuteReader(IDbConnection conn, string commandText, params IDataParameter[] parms)
         {
             conn.Open();
-            return CreateCommand(conn, null, commandText, parms).ExecuteReader(CommandBehavior.CloseConnection);
+            try
+            {
+                return CreateCommand(conn, null, commandText, parms).ExecuteReader(CommandBehavior.CloseConnection);
+            }
+            catch
+            {
+                conn.Close();
+                throw;
+            }
         }
 
         public DataSet ExecuteDataset(string commandText)

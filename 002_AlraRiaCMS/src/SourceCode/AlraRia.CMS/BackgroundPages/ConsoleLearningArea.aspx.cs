@@ -290,7 +290,7 @@ namespace AlraRia.CMS.BackgroundPages
                 string lat = GetQueryString("Lat");
                 double d = Convert.ToDouble(lat);
                 double lon = Convert.ToDouble(GetQueryString("Lon"));
-                double raidus = Convert.ToInt64(GetQueryString("Raidus"));
+                double raidus = Convert.ToDouble(GetQueryString("Raidus"));
 
                 double minLat;
                 double maxLat;
@@ -342,7 +342,7 @@ namespace AlraRia.CMS.BackgroundPages
 
         public double getDistance(double lat_a, double lng_a, double lat_b, double lng_b)
         {
-            double pk = 180 / 3.14169;
+            double pk = 180 / Math.PI;
 
             double a1 = lat_a / pk;
             double a2 = lng_a / pk;
@@ -352,7 +352,7 @@ namespace AlraRia.CMS.BackgroundPages
             double t1 = Math.Cos(a1) * Math.Cos(a2) * Math.Cos(b1) * Math.Cos(b2);
             double t2 = Math.Cos(a1) * Math.Sin(a2) * Math.Cos(b1) * Math.Sin(b2);
             double t3 = Math.Sin(a1) * Math.Sin(b1);
-            double tt = Math.Acos(t1 + t2 + t3);
+            double tt = Math.Acos(Math.Min(1, t1 + t2 + t3));
 
             return 6366000 * tt;
         }

@@ -89,6 +89,7 @@ namespace AlraRia.CMS.BackgroundPages
                 catch (Exception ex)
                 {
                     FailMessage(ex, "修改区域失败！");
+                    return;
                 }
             }
             else
@@ -101,7 +102,7 @@ namespace AlraRia.CMS.BackgroundPages
                 }
                 else
                 {
-                    if (DataProvider.LearningAreaDAO.IsExists(tbItemName.Text, learningClassifyID))
+                    if (DataProvider.LearningAreaDAO.IsExists(tbItemName.Text.Trim(), learningClassifyID))
                     {
                         FailMessage("区域添加失败，区域名称已存在！");
                         return;
@@ -114,12 +115,13 @@ namespace AlraRia.CMS.BackgroundPages
                         areaInfo.LearningClassifyID = learningClassifyID;
 
                         DataProvider.LearningAreaDAO.Insert(areaInfo);
+                        SuccessMessage("区域添加成功！");
                     }
                     catch (Exception ex)
                     {
                         FailMessage(ex, "添加区域失败！");
+                        return;
                     }
-                    SuccessMessage("区域添加成功！");
                 }
             }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
@@ -135,13 +136,13 @@ namespace AlraRia.CMS.BackgroundPages
                 LearningClassifyInfo learningclassifyinfo = DataProvider.LearningClassifyDAO.GetInfo(LearningClassifyID);
                 string area = DataProvider.LearningAreaDAO.getArea(PublishmentSystemID, LearningAreaID);
 
-                ItemDelRow.Text = string.Format("<a href=\"console_learningCentre.aspx?Delete=True&PublishmentSystemID={0}&ItemID={2}&LearningCentreID={3}\" onClick=\"javascript:return confirm('此操作将删除学习中心“{1}”及相关数据，确认吗？');\">删除</a>", PublishmentSystemID, LearningCentreName, itemID, LearningCentreID);
+                ItemDelRow.Text = string.Format("<a href=\"console_learningCentre.aspx?Delete=True&PublishmentSystemID={0}&ItemID={2}&LearningCentreID={3}\" onClick=\"javascript:return confirm('此操作将删除学习中心“{1}”及相关数据，确认吗？');\">删除</a>", PublishmentSystemID, HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(LearningCentreName)), itemID, LearningCentreID);
                 ItemEidtRow.Text = string.Format("<a href=\"{0}\" >修改</a>", ConsoleLearningCentreAdd.GetRedirectUrl(PublishmentSystemID, itemID, LearningCentreID, string.Format("console_learningCentre.aspx?PublishmentSystemID={0}&ItemID={1}", PublishmentSystemID, itemID)));
-                ItemLearningCentreName.Text = LearningCentreName;
-                ItemLearningCentreAddress.Text = LearningCentreAddress;
-                ItemPhone.Text = Phone;
-                ItemLearningArea.Text = area;
-                ItemLearningClassify.Text = learningclassifyinfo.ItemName;
+                ItemLearningCentreName.Text = HttpUtility.HtmlEncode(LearningCentreName);
+                ItemLearningCentreAddress.Text = HttpUtility.HtmlEncode(LearningCentreAddress);
+                ItemPhone.Text = HttpUtility.HtmlEncode(Phone);
+                ItemLearningArea.Text = HttpUtility.HtmlEncode(area);
+                ItemLearningClassify.Text = HttpUtility.HtmlEncode(learningclassifyinfo.ItemName);
             }
         }
 
@@ -188,7 +189,7 @@ namespace AlraRia.CMS.BackgroundPages
             get
             {
                 if (string.IsNullOrEmpty(_pageUrl))
-                    _pageUrl = PageUtils.GetCMSUrl(string.Format("console_learningCentre.aspx?PublishmentSystemID={0}&ItemID={1}&AreaID={2}&Keyword={3}", PublishmentSystemID, itemID, ddlAreaID.SelectedValue, Keyword.Text));
+                    _pageUrl = PageUtils.GetCMSUrl(string.Format("console_learningCentre.aspx?PublishmentSystemID={0}&ItemID={1}&AreaID={2}&Keyword={3}", PublishmentSystemID, itemID, ddlAreaID.SelectedValue, HttpUtility.UrlEncode(Keyword.Text)));
 
                 return _pageUrl;
             }

@@ -33,7 +33,7 @@ namespace AlraRia.CMS.Model
 			{
                 if (allAttributes == null)
                 {
-                    allAttributes = new ArrayList(otherAttributes);
+                    allAttributes = new ArrayList(OtherAttributes);
                     allAttributes.Add(LearningCentreID.ToLower());
                 }
 

@@ -56,7 +56,7 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
 
             if (DataBaseType == EDatabaseType.Oracle)
             {
-                SQL_INSERT = "INSERT INTO alraria_LearningArea (ItemID, ItemName, ItemIndexName,IntemCord, ParentID, ParentsPath, ParentsCount, ChildrenCount, ContentNum, PublishmentSystemID, Enabled, IsLastItem, Taxis, AddDate,UserName) VALUES (alraria_LearningArea_SEQ.NEXTVAL, @ItemName, @ItemIndexName,@IntemCord, @ParentID, @ParentsPath, @ParentsCount, @ChildrenCount, @ContentNum, @PublishmentSystemID, @Enabled, @IsLastItem, @Taxis, @AddDate,@UserName)";
+                SQL_INSERT = "INSERT INTO alraria_LearningArea (ItemID, ItemName, ItemIndexName,IntemCord, ParentID, ParentsPath, ParentsCount, ChildrenCount, ContentNum, LearningClassifyID, PublishmentSystemID, Enabled, IsLastItem, Taxis, AddDate,UserName) VALUES (alraria_LearningArea_SEQ.NEXTVAL, @ItemName, @ItemIndexName,@IntemCord, @ParentID, @ParentsPath, @ParentsCount, @ChildrenCount, @ContentNum, @LearningClassifyID, @PublishmentSystemID, @Enabled, @IsLastItem, @Taxis, @AddDate,@UserName)";
             }
 
 			// update taxis of other content except current content, taxis=taxis+1
@@ -77,17 +77,17 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
                 base.ExecuteNonQuery(trans, SQL_UPDATE);
 			}
 
-            string psql = "UPDATE " + TABLE_NAME + " SET IsLastItem = @IsLastItem WHERE ParentID = @ParentID";
+            string psql = "UPDATE " + TABLE_NAME + " SET IsLastItem = @IsLastItem WHERE ParentID = @ParentID AND LearningClassifyID = " + info.LearningClassifyID;
             IDbDataParameter[] parameters = new IDbDataParameter[] {
                 GetParameter(PARM_IS_LAST_ITEM,EDataType.VarChar, 18, false.ToString()),
                 GetParameter(PARM_PARENT_ID,EDataType.Integer, info.ParentID)
             };
             base.ExecuteNonQuery(trans, psql, parameters);
 
-            psql = string.Format("UPDATE {2} SET IsLastItem = '{0}' WHERE (ItemID IN (SELECT TOP 1 ItemID FROM {2} WHERE ParentID = {1} ORDER BY Taxis DESC))", true.ToString(), info.ParentID, TABLE_NAME);
+            psql = string.Format("UPDATE {2} SET IsLastItem = '{0}' WHERE (ItemID IN (SELECT TOP 1 ItemID FROM {2} WHERE ParentID = {1} AND LearningClassifyID = {3} ORDER BY Taxis DESC))", true.ToString(), info.ParentID, TABLE_NAME, info.LearningClassifyID);
             if (DataBaseType == EDatabaseType.Oracle)
             {
-                psql = string.Format("UPDATE {2} SET IsLastItem = '{0}' WHERE (ItemID IN (\nSELECT ItemID FROM (\n    SELECT ItemID FROM {2} WHERE ParentID = {1} ORDER BY Taxis DESC\n) WHERE ROWNUM <= 1\n))", true.ToString(), info.ParentID, TABLE_NAME);
+                psql = string.Format("UPDATE {2} SET IsLastItem = '{0}' WHERE (ItemID IN (\nSELECT ItemID FROM (\n    SELECT ItemID FROM {2} WHERE ParentID = {1} AND LearningClassifyID = {3} ORDER BY Taxis DESC\n) WHERE ROWNUM <= 1\n))", true.ToString(), info.ParentID, TABLE_NAME, info.LearningClassifyID);
             }
             base.ExecuteNonQuery(trans, psql);
 		}
@@ -185,6 +185,10 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
                 info.ParentsPath = string.Empty;
                 info.Taxis = GetMaxTaxis(info.ParentID, info.LearningClassifyID) + 1;
             }
+            if (oldInfo.ParentID == info.ParentID)
+            {
+                info.Taxis = oldInfo.Taxis;
+            }
 
             info.BeforeExecuteNonQuery();
 
@@ -207,6 +211,10 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
             {
                 SQL_SELECT = string.Format("SELECT MAX(Taxis) FROM {0} WHERE LearningClassifyID = {1} and ParentID={2} ", TABLE_NAME,
                     LearningClassifyID,parentID);
+            }
+            else
+            {
+                SQL_SELECT = string.Format("SELECT MAX(Taxis) FROM {0} WHERE ParentID={1} ", TABLE_NAME, parentID);
             }
 
             return BaiRongDataProvider.DatabaseDAO.GetIntResult(SQL_SELECT);

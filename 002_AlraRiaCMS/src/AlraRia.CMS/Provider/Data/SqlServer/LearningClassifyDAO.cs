@@ -82,6 +82,7 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
         public void Update(LearningClassifyInfo info)
         {
             LearningClassifyInfo oldInfo = this.GetInfo(info.ItemID);
+            ArrayList descendantIDs = this.GetItemIDArrayListForDescendant(info.ItemID);
             TreeBaseItem nextParentInfo = this.GetItemInfo(info.PublishmentSystemID, info.ParentID);
             if (oldInfo.ParentID != info.ParentID)
             {
@@ -95,6 +96,13 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
 
             if (oldInfo.ParentID != info.ParentID)
             {
+                //后代随之改变上级路径与层级，再按先序重排 Taxis
+                foreach (int id in descendantIDs)
+                {
+                    string parentsPath = info.OwnPath + this.GetItemInfo(info.PublishmentSystemID, id).ParentsPath.Substring(oldInfo.OwnPath.Length);
+                    base.ExecuteNonQuery(string.Format("UPDATE {0} SET ParentsPath = '{1}', ParentsCount = {2} WHERE ItemID = {3}", TABLE_NAME, parentsPath, parentsPath.Split(',').Length, id));
+                }
+                this.UpdateWholeTaxisByPublishmentSystemID(info.PublishmentSystemID);
                 this.UpdateItemNum(this.GetItemInfo(info.PublishmentSystemID, oldInfo.ParentID), nextParentInfo);
             }
         }

@@ -117,10 +117,10 @@ namespace BaiRong.Core.Data.Provider
             ExecuteNonQuery(string.Format("UPDATE {0} SET ContentNum = {1} WHERE ItemID = {2}", tableName, contentNum, itemID));
         }
 
-        //同一上级下 Taxis 最大者为最后一项
+        //同一上级下（每组内）Taxis 最大者为最后一项
         public void UpdateIsLastItem(int parentID)
         {
-            ExecuteNonQuery(string.Format("UPDATE {0} SET IsLastItem = 'False' WHERE ParentID = {1}; UPDATE {0} SET IsLastItem = 'True' WHERE ItemID IN (SELECT TOP 1 ItemID FROM {0} WHERE ParentID = {1} ORDER BY Taxis DESC)", tableName, parentID));
+            ExecuteNonQuery(string.Format("UPDATE {0} SET IsLastItem = 'False' WHERE ParentID = {1}; UPDATE {0} SET IsLastItem = 'True' WHERE ParentID = {1} AND NOT EXISTS (SELECT * FROM {0} T WHERE T.ParentID = {1} AND T.{2} = {0}.{2} AND T.Taxis > {0}.Taxis)", tableName, parentID, taxisGroupColumn));
         }
 
         public void UpdateSubtractChildrenCount(string parentsPath, int subtractNum)

@@ -351,11 +351,7 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
 
         public void TranslateContent(ArrayList contentIDArrayList, int LearningClassifyID)
         {
-            LearningCentreInfo info = new LearningCentreInfo();
-            if (contentIDArrayList.Count > 0)
-            {
-                info = this.GetContentInfo(TranslateUtils.ToInt(contentIDArrayList[0].ToString()));
-            }
+            ArrayList infoList = GetInfoList($" and LearningCentreID in ({TranslateUtils.ObjectCollectionToSqlInStringWithoutQuote(ToIntArrayList(contentIDArrayList))})");
 
             string sqlString = $"UPDATE {TableName} SET LearningClassifyID = '{LearningClassifyID}' WHERE LearningCentreID IN ({TranslateUtils.ObjectCollectionToSqlInStringWithoutQuote(ToIntArrayList(contentIDArrayList))})";
 
@@ -365,8 +361,8 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
             LearningClassifyInfo classify = DataProvider.LearningClassifyDAO.GetInfo(LearningClassifyID);
             DataProvider.LearningClassifyDAO.UpdateContentNum(classify.PublishmentSystemID, LearningClassifyID, contentNum);
 
-            //转移后更新原分类的内容数量
-            if (contentIDArrayList.Count > 0 && info != null)
+            //转移后更新各原分类的内容数量
+            foreach (LearningCentreInfo info in infoList)
             {
                 classify = DataProvider.LearningClassifyDAO.GetInfo(info.LearningClassifyID);
                 if (info != null && classify != null)
