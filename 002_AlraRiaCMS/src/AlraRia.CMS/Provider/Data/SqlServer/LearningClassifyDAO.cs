@@ -82,10 +82,11 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
         public void Update(LearningClassifyInfo info)
         {
             LearningClassifyInfo oldInfo = this.GetInfo(info.ItemID);
-            ArrayList descendantIDs = this.GetItemIDArrayListForDescendant(info.ItemID);
+            ArrayList descendantIDs = null;
             TreeBaseItem nextParentInfo = this.GetItemInfo(info.PublishmentSystemID, info.ParentID);
             if (oldInfo.ParentID != info.ParentID)
             {
+                descendantIDs = this.GetItemIDArrayListForDescendant(info.ItemID);
                 this.SetParent(info, nextParentInfo, null);
             }
 

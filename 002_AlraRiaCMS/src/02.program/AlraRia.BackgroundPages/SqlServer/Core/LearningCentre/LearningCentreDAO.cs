@@ -351,9 +351,10 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
 
         public void TranslateContent(ArrayList contentIDArrayList, int LearningClassifyID)
         {
-            ArrayList infoList = GetInfoList($" and LearningCentreID in ({TranslateUtils.ObjectCollectionToSqlInStringWithoutQuote(ToIntArrayList(contentIDArrayList))})");
+            string idInString = TranslateUtils.ObjectCollectionToSqlInStringWithoutQuote(ToIntArrayList(contentIDArrayList));
+            ArrayList infoList = GetInfoList($" and LearningCentreID in ({idInString})");
 
-            string sqlString = $"UPDATE {TableName} SET LearningClassifyID = '{LearningClassifyID}' WHERE LearningCentreID IN ({TranslateUtils.ObjectCollectionToSqlInStringWithoutQuote(ToIntArrayList(contentIDArrayList))})";
+            string sqlString = $"UPDATE {TableName} SET LearningClassifyID = '{LearningClassifyID}' WHERE LearningCentreID IN ({idInString})";
 
             this.ExecuteNonQuery(sqlString);
 
