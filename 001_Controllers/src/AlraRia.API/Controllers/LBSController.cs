@@ -41,8 +41,8 @@ namespace AlraRia.API.Controllers
                 }
                 else if (StringUtils.EqualsIgnoreCase(type, "learningcentreareabyclassifyquery"))
                 {
-                    int corseID = RequestUtils.GetIntQueryString("ClassifyID");
-                    LearningCentreAreaByClassifyQuery(corseID);
+                    int classifyID = RequestUtils.GetIntQueryString("ClassifyID");
+                    LearningCentreAreaByClassifyQuery(classifyID);
                 }
                 else if (StringUtils.EqualsIgnoreCase(type, "learningcentreareabybyparentidquery"))
                 {
@@ -51,8 +51,8 @@ namespace AlraRia.API.Controllers
                 }
                 else if (StringUtils.EqualsIgnoreCase(type, "learningcentreshark"))
                 {
-                    int classifyid = RequestUtils.GetIntQueryString("ClassifyID");
-                    LearningCentreShark(classifyid);
+                    int classifyID = RequestUtils.GetIntQueryString("ClassifyID");
+                    LearningCentreShark(classifyID);
                 }
             }
             return Request.CreateResponse(HttpStatusCode.OK, outPut, new MediaTypeHeaderValue("application/json"));
@@ -104,20 +104,19 @@ namespace AlraRia.API.Controllers
             {
                 if (RequestUtils.GetQueryString("Lat")!=null&&RequestUtils.GetQueryString("Lon")!=null&&RequestUtils.GetQueryString("Raidus")!=null)
                 {
-                    string m1 = RequestUtils.GetQueryString("Lat");
-                    double lat = Convert.ToDouble(m1);
+                    double lat = Convert.ToDouble(RequestUtils.GetQueryString("Lat"));
                     double lon = Convert.ToDouble(RequestUtils.GetQueryString("Lon"));
-                    double raidus = Convert.ToDouble(RequestUtils.GetQueryString("Raidus"));
-                    getAround(lat, lon, raidus, out double minLat, out double maxLat, out double minLng, out double maxLng);
+                    double radius = Convert.ToDouble(RequestUtils.GetQueryString("Raidus"));
+                    getAround(lat, lon, radius, out double minLat, out double maxLat, out double minLng, out double maxLng);
 
                     var learningCentreInfoArrayList = LearningCentreDAO.GetInfoList(classifyID, minLat, maxLat, minLng, maxLng);
 
                     var list = new List<object>();
                     foreach (LearningCentreInfo learningCentreInfo in learningCentreInfoArrayList)
                     {
-                        double Distance= double.Parse(getDistance(lat, lon, double.Parse(learningCentreInfo.Latitude), double.Parse(learningCentreInfo.Longitude)).ToString());
-                        string Distanceinfo = "距离" + Math.Round(Distance / 1000, 1)+ "千米";
-                        if (Math.Round(Distance / 1000,1) <= 10)
+                        double distance = getDistance(lat, lon, double.Parse(learningCentreInfo.Latitude), double.Parse(learningCentreInfo.Longitude));
+                        string distanceInfo = "距离" + Math.Round(distance / 1000, 1)+ "千米";
+                        if (Math.Round(distance / 1000,1) <= 10)
                         {
                             list.Add(new
                             {
@@ -130,7 +129,7 @@ namespace AlraRia.API.Controllers
                                 Latitude = learningCentreInfo.Latitude,
                                 LogoUrl = learningCentreInfo.LogoUrl,
                                 ContentNum = learningCentreInfo.ContentNum,
-                                Distance = Distanceinfo
+                                Distance = distanceInfo
                             });
                         }
                     }
@@ -161,10 +160,10 @@ namespace AlraRia.API.Controllers
         {
             try
             {
-                var LearningClassifyInfoArrayList = LearningClassifyDAO.GetInfoList(string.Empty);
+                var learningClassifyInfoArrayList = LearningClassifyDAO.GetInfoList(string.Empty);
 
                 var list = new List<object>();
-                foreach (LearningClassifyInfo learningClassifyInfo in LearningClassifyInfoArrayList)
+                foreach (LearningClassifyInfo learningClassifyInfo in learningClassifyInfoArrayList)
                 {
                     list.Add(new
                     {
@@ -195,10 +194,10 @@ namespace AlraRia.API.Controllers
         {
             try
             {
-                var LearningCentreInfoArrayList = LearningAreaDAO.getParentArea(classifyID);
+                var learningAreaInfoArrayList = LearningAreaDAO.getParentArea(classifyID);
 
                 var list = new List<object>();
-                foreach (LearningAreaInfo learningAreaInfo in LearningCentreInfoArrayList)
+                foreach (LearningAreaInfo learningAreaInfo in learningAreaInfoArrayList)
                 {
                     list.Add(new
                     {
@@ -227,10 +226,10 @@ namespace AlraRia.API.Controllers
         {
             try
             {
-                var LearningAreaInfoArrayList = LearningAreaDAO.getChildArea(parentID);
+                var learningAreaInfoArrayList = LearningAreaDAO.getChildArea(parentID);
 
                 var list = new List<object>();
-                foreach (LearningAreaInfo learningAreaInfo in LearningAreaInfoArrayList)
+                foreach (LearningAreaInfo learningAreaInfo in learningAreaInfoArrayList)
                 {
                     list.Add(new
                     {
@@ -255,26 +254,21 @@ namespace AlraRia.API.Controllers
             }
         }
         //LBS功能
-        public void getAround(double lat, double lon, double raidus, out double minLat, out double maxLat, out double minLng, out double maxLng)
+        public void getAround(double latitude, double longitude, double radius, out double minLat, out double maxLat, out double minLng, out double maxLng)
         {
-            double latitude = lat;
-            double longitude = lon;
-
-
             double degree = (24901 * 1609) / 360.0;
-            double raidusMile = raidus;
 
 
             double mpdLng = degree * Math.Cos(latitude * (Math.PI / 180));
             double dpmLng = 1 / mpdLng;
-            double radiusLng = dpmLng * raidusMile;
+            double radiusLng = dpmLng * radius;
             //获取最小经度  
             minLng = longitude - radiusLng;
             //获取最大经度  
             maxLng = longitude + radiusLng;
 
             double dpmLat = 1 / degree;
-            double radiusLat = dpmLat * raidusMile;
+            double radiusLat = dpmLat * radius;
             //获取最小纬度  
             minLat = latitude - radiusLat;
             //获取最大纬度  
@@ -285,25 +279,25 @@ namespace AlraRia.API.Controllers
 
 
 
-        ///
+        /// <summary>
         /// 计算两点位置的距离，返回两点的距离，米
-        /// 
-        /// 第一点纬度
-        /// 第一点经度
-        /// 第二点纬度
-        /// 第二点经度
-        /// 返回距离 米
+        /// </summary>
+        /// <param name="lat_a">第一点纬度</param>
+        /// <param name="lng_a">第一点经度</param>
+        /// <param name="lat_b">第二点纬度</param>
+        /// <param name="lng_b">第二点经度</param>
+        /// <returns>返回距离 米</returns>
         public double getDistance(double lat_a, double lng_a, double lat_b, double lng_b)
         {
             double a1, b1, c1, s1;
-            double radLa = lat_a * Math.PI / 180;
-            double radLb = lng_a * Math.PI / 180;
-            double radRa = lat_b * Math.PI / 180;
-            double radRb = lng_b * Math.PI / 180;
+            double radLatA = lat_a * Math.PI / 180;
+            double radLngA = lng_a * Math.PI / 180;
+            double radLatB = lat_b * Math.PI / 180;
+            double radLngB = lng_b * Math.PI / 180;
             //大地参考系类型不同，计算出来的距离也会不同
-            a1 = Math.Cos(radLa) * Math.Cos(radLb) * Math.Cos(radRa) * Math.Cos(radRb);
-            b1 = Math.Cos(radLa) * Math.Sin(radLb) * Math.Cos(radRa) * Math.Sin(radRb);
-            c1 = Math.Sin(radLa) * Math.Sin(radRa);
+            a1 = Math.Cos(radLatA) * Math.Cos(radLngA) * Math.Cos(radLatB) * Math.Cos(radLngB);
+            b1 = Math.Cos(radLatA) * Math.Sin(radLngA) * Math.Cos(radLatB) * Math.Sin(radLngB);
+            c1 = Math.Sin(radLatA) * Math.Sin(radLatB);
             s1 = Math.Acos(Math.Min(1, a1 + b1 + c1)) * 6366000;
 
             return s1;
