@@ -40,12 +40,12 @@ namespace AlraRia.CMS.BackgroundPages
             {
                 if (GetQueryString("Subtract") != null || GetQueryString("Add") != null)
                 {
-                    int superID = int.Parse(GetQueryString("ItemID"));
-                    if (PublishmentSystemID != superID)
+                    int itemID = int.Parse(GetQueryString("ItemID"));
+                    if (PublishmentSystemID != itemID)
                     {
                         bool isSubtract = GetQueryString("Subtract") != null;
-                        DataProvider.LearningAreaDAO.UpdateTaxis(PublishmentSystemID, learningClassifyID, superID, isSubtract);
-                        StringUtility.AddLog(PublishmentSystemID, superID, 0, "区域排序" + (isSubtract ? "上升" : "下降"), string.Format("区域:{0}", DataProvider.LearningAreaDAO.GetItemName(PublishmentSystemID, superID)));
+                        DataProvider.LearningAreaDAO.UpdateTaxis(PublishmentSystemID, learningClassifyID, itemID, isSubtract);
+                        StringUtility.AddLog(PublishmentSystemID, itemID, 0, "区域排序" + (isSubtract ? "上升" : "下降"), string.Format("区域:{0}", DataProvider.LearningAreaDAO.GetItemName(PublishmentSystemID, itemID)));
 
                         PageUtils.Redirect(PageUtils.GetCMSUrl(string.Format("console_learningArea.aspx?PublishmentSystemID={0}&LearningClassifyID={1}", PublishmentSystemID, learningClassifyID)));
                     }
@@ -55,9 +55,9 @@ namespace AlraRia.CMS.BackgroundPages
             if (GetQueryString("ItemIDCollection") != null && GetQueryString("Delete") != null)
             {
                 ArrayList idArrayList = TranslateUtils.StringCollectionToIntArrayList(GetQueryString("ItemIDCollection"));
-                foreach (int superID in idArrayList)
+                foreach (int itemID in idArrayList)
                 {
-                    DataProvider.LearningAreaDAO.Delete(superID);
+                    DataProvider.LearningAreaDAO.Delete(itemID);
                 }
                 SuccessMessage("区域删除成功！");
             }
@@ -205,8 +205,8 @@ namespace AlraRia.CMS.BackgroundPages
             int AreaID = GetIntQueryString("AreaID");
 
             JavaScriptSerializer serializer = new JavaScriptSerializer();
-            ArrayList listchannels = DataProvider.LearningCentreDAO.GetInfoList(ClassifyID, AreaPID, AreaID);
-            string jsonstr = serializer.Serialize(listchannels);
+            ArrayList listCentres = DataProvider.LearningCentreDAO.GetInfoList(ClassifyID, AreaPID, AreaID);
+            string jsonstr = serializer.Serialize(listCentres);
 
             return jsonstr;
         }
@@ -219,8 +219,8 @@ namespace AlraRia.CMS.BackgroundPages
             int PageNum = GetIntQueryString("PageNum");
             int PageIndex = GetIntQueryString("PageIndex");
             JavaScriptSerializer serializer = new JavaScriptSerializer();
-            ArrayList listchannels = DataProvider.LearningCentreDAO.GetInfoListByPage(ClassifyID, AreaPID, AreaID, PageNum, PageIndex);
-            string jsonstr = serializer.Serialize(listchannels);
+            ArrayList listCentres = DataProvider.LearningCentreDAO.GetInfoListByPage(ClassifyID, AreaPID, AreaID, PageNum, PageIndex);
+            string jsonstr = serializer.Serialize(listCentres);
 
             return jsonstr;
         }
@@ -232,17 +232,17 @@ namespace AlraRia.CMS.BackgroundPages
             //获取最上级分类
             ArrayList listClassify = new ArrayList();
 
-            LearningClassifyInfo FistClassify = DataProvider.LearningClassifyDAO.GetFirstInfo();
+            LearningClassifyInfo firstClassify = DataProvider.LearningClassifyDAO.GetFirstInfo();
 
             int num = DataProvider.LearningCentreDAO.GetCount();
-            LearningClassifyInfo FistClassifyInfo = new LearningClassifyInfo();
-            FistClassifyInfo.ItemID = FistClassify.ItemID;
-            FistClassifyInfo.ItemName = FistClassify.ItemName;
-            FistClassifyInfo.ParentID = 0;
-            FistClassifyInfo.ContentNum = num;
-            listClassify.Add(FistClassifyInfo);
+            LearningClassifyInfo firstClassifyInfo = new LearningClassifyInfo();
+            firstClassifyInfo.ItemID = firstClassify.ItemID;
+            firstClassifyInfo.ItemName = firstClassify.ItemName;
+            firstClassifyInfo.ParentID = 0;
+            firstClassifyInfo.ContentNum = num;
+            listClassify.Add(firstClassifyInfo);
 
-            ArrayList listChildClassify = DataProvider.LearningClassifyDAO.GetInfoList(FistClassify.ItemID);
+            ArrayList listChildClassify = DataProvider.LearningClassifyDAO.GetInfoList(firstClassify.ItemID);
 
             foreach (LearningClassifyInfo Temp in listChildClassify)
             {
@@ -287,55 +287,50 @@ namespace AlraRia.CMS.BackgroundPages
             //获取查询条件
             if (GetQueryString("Lat") != null && GetQueryString("Lon") != null && GetQueryString("Raidus") != null)
             {
-                string lat = GetQueryString("Lat");
-                double d = Convert.ToDouble(lat);
+                double lat = Convert.ToDouble(GetQueryString("Lat"));
                 double lon = Convert.ToDouble(GetQueryString("Lon"));
-                double raidus = Convert.ToDouble(GetQueryString("Raidus"));
+                double radius = Convert.ToDouble(GetQueryString("Raidus"));
 
                 double minLat;
                 double maxLat;
                 double minLng;
                 double maxLng;
 
-                getAround(d, lon, raidus, out minLat, out maxLat, out minLng, out maxLng);
+                getAround(lat, lon, radius, out minLat, out maxLat, out minLng, out maxLng);
 
-                ArrayList listchannels = DataProvider.LearningCentreDAO.GetInfoList(ClassifyID, minLat, maxLat, minLng, maxLng);
+                ArrayList listCentres = DataProvider.LearningCentreDAO.GetInfoList(ClassifyID, minLat, maxLat, minLng, maxLng);
 
                 //分布的经纬度信息
-                foreach (LearningCentreInfo centre in new ArrayList(listchannels))
+                foreach (LearningCentreInfo centre in new ArrayList(listCentres))
                 {
-                    double count = double.Parse(getDistance(d, lon, double.Parse(centre.Latitude), double.Parse(centre.Longitude)).ToString());
+                    double distance = getDistance(lat, lon, double.Parse(centre.Latitude), double.Parse(centre.Longitude));
                     //增加一个距离字段用于传输
-                    centre.UserName = "距离" + Math.Round(count / 1000, 1) + "千米";
+                    centre.UserName = "距离" + Math.Round(distance / 1000, 1) + "千米";
 
-                    if (Math.Round(count / 1000, 1) > 10)
+                    if (Math.Round(distance / 1000, 1) > 10)
                     {
-                        listchannels.Remove(centre);
+                        listCentres.Remove(centre);
                     }
 
                 }
-                string jsonstr = serializer.Serialize(listchannels);
+                string jsonstr = serializer.Serialize(listCentres);
                 return jsonstr;
             }
             return "";
         }
         //经纬度范围查询数据
-        public void getAround(double lat, double lon, double raidus, out double minLat, out double maxLat, out double minLng, out double maxLng)
+        public void getAround(double latitude, double longitude, double radius, out double minLat, out double maxLat, out double minLng, out double maxLng)
         {
-            double latitude = lat;
-            double longitude = lon;
-            double PI = Math.PI;
             double degree = (24901 * 1609) / 360.0;
-            double raidusMile = raidus;
 
             double dpmLat = 1 / degree;
-            double radiusLat = dpmLat * raidusMile;
+            double radiusLat = dpmLat * radius;
             minLat = latitude - radiusLat;
             maxLat = latitude + radiusLat;
 
-            double mpdLng = degree * Math.Cos(latitude * (PI / 180));
+            double mpdLng = degree * Math.Cos(latitude * (Math.PI / 180));
             double dpmLng = 1 / mpdLng;
-            double radiusLng = dpmLng * raidusMile;
+            double radiusLng = dpmLng * radius;
             minLng = longitude - radiusLng;
             maxLng = longitude + radiusLng;
         }
