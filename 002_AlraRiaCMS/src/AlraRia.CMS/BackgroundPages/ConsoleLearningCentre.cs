@@ -44,8 +44,6 @@ namespace AlraRia.CMS.BackgroundPages
 
             //学习中心
             PlaceHolder_AddChannel.Visible = true;
-            //导航ID
-            DataProvider.LearningClassifyDAO.GetInfo(itemID);
             pinfo = DataProvider.LearningClassifyDAO.GetFirstInfo();
             if (itemID != pinfo.ItemID)//非首页
             {
@@ -90,11 +88,11 @@ namespace AlraRia.CMS.BackgroundPages
                 spContents.ConnectionString = BaiRongDataProvider.ConnectionString;
                 if (string.IsNullOrEmpty(GetQueryString("ItemID")))
                 {
-                    spContents.SelectCommand = DataProvider.LearningCentreDAO.GetSelectCommend(PublishmentSystemID, itemID, ddlAreaID.SelectedValue, Keyword.Text);
+                    spContents.SelectCommand = DataProvider.LearningCentreDAO.GetSelectCommand(PublishmentSystemID, itemID, ddlAreaID.SelectedValue, Keyword.Text);
                 }
                 else
                 {
-                    spContents.SelectCommand = DataProvider.LearningCentreDAO.GetSelectCommend(PublishmentSystemID, GetIntQueryString("ItemID"), GetQueryString("AreaID"), GetQueryString("Keyword"));
+                    spContents.SelectCommand = DataProvider.LearningCentreDAO.GetSelectCommand(PublishmentSystemID, GetIntQueryString("ItemID"), GetQueryString("AreaID"), GetQueryString("Keyword"));
                 }
                 spContents.SortField = DataProvider.LearningCentreDAO.GetSortFieldName();
                 spContents.SortMode = SortMode.DESC;
@@ -106,8 +104,8 @@ namespace AlraRia.CMS.BackgroundPages
                 //删除学习中心
                 btnDelete.Attributes.Add("onclick", "return confirm(\"此操作将删除所选内容，确定吗？\");");
                 //排序
-                string taximsUrl = Modal.LearningCentreTaxis.GetOpenWindowString(PublishmentSystemID, itemID, PageUtils.GetCMSUrl(string.Format("console_learningCentre.aspx?PublishmentSystemID={0}&ItemID={1}", PublishmentSystemID, itemID)));
-                btnTaxis.Attributes.Add("onclick", taximsUrl);
+                string taxisUrl = Modal.LearningCentreTaxis.GetOpenWindowString(PublishmentSystemID, itemID, PageUtils.GetCMSUrl(string.Format("console_learningCentre.aspx?PublishmentSystemID={0}&ItemID={1}", PublishmentSystemID, itemID)));
+                btnTaxis.Attributes.Add("onclick", taxisUrl);
                 //翻译
                 string translateUrl = Modal.LearningCentreTranslate.GetRedirectString(PublishmentSystemID, itemID, PageUtils.GetCMSUrl(string.Format("console_learningCentre.aspx?PublishmentSystemID={0}&ItemID={1}", PublishmentSystemID, itemID)));
                 btnTranslate.Attributes.Add("onclick", translateUrl);

@@ -14,9 +14,9 @@ namespace AlraRia.CMS.Core
     {
         int Insert(int publishmentSystemID, int parentID, string itemName, string itemIndexName);
 
-        int Insert(LearningAreaInfo learningClassifyInfo);
+        int Insert(LearningAreaInfo learningAreaInfo);
 
-        void Update(LearningAreaInfo learningClassifyInfo);
+        void Update(LearningAreaInfo learningAreaInfo);
 
         LearningAreaInfo GetInfo(int itemID);
 
@@ -42,6 +42,6 @@ namespace AlraRia.CMS.Core
         void UpdateTaxis(int publishmentSystemID, int learningClassifyID, int itemID, bool isSubtract);
         
         ArrayList getParentArea(int LearningClassifyID);
-        ArrayList getChildArea(int parenID);
+        ArrayList getChildArea(int parentID);
     }
 }

@@ -32,16 +32,16 @@ namespace AlraRia.CMS.Core
 
         void TranslateContent(ArrayList contentIDArrayList, int LearningClassifyID, int areaID);
 
-        string GetSelectCommend(int publishmentSystemID, int learningClassifyID, string areaID, string keyword);
+        string GetSelectCommand(int publishmentSystemID, int learningClassifyID, string areaID, string keyword);
 
         bool IsExists(int learningClassifyID, int learningCentreID, string learningCentreName);
 
-        ArrayList GetInfoList(int learningClassifyID, int areaPrentID, int areaID);
+        ArrayList GetInfoList(int learningClassifyID, int areaParentID, int areaID);
 
         ArrayList GetInfoList(int learningClassifyID, double minLat, double maxLat, double minLng, double maxLng);
 
         int GetCount();
 
-        ArrayList GetInfoListByPage(int learningClassifyID, int areaPrentID, int areaID,int pageNum,int pageIndex);
+        ArrayList GetInfoListByPage(int learningClassifyID, int areaParentID, int areaID,int pageNum,int pageIndex);
     }
 }

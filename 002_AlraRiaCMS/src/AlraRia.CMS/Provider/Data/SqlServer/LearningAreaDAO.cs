@@ -157,7 +157,7 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
 		{
             LearningAreaInfo oldInfo = this.GetInfo(info.ItemID);
 
-            // perv parent
+            // prev parent
             TreeBaseItem prevParentInfo = this.GetItemInfo(info.PublishmentSystemID, oldInfo.ParentID);
             TreeBaseItem nextParentInfo = this.GetItemInfo(info.PublishmentSystemID, info.ParentID);
 
@@ -419,21 +419,21 @@ ORDER BY Taxis",
             SQL_SELECT = string.Format(@"SELECT * FROM {2} WHERE   PublishmentSystemID = {0} and ItemID={1} ORDER BY Taxis",
                 publishmentSystemID, itemID, TABLE_NAME);
 
-            string ss = "";
+            string area = "";
             using (IDataReader rdr = base.ExecuteReader(SQL_SELECT))
             {
                 while (rdr.Read())
                 {
                     int ParentID = Convert.ToInt32(rdr[3]); // 父ID
-                    ss = rdr[1].ToString();
+                    area = rdr[1].ToString();
                     if (ParentID != 0)
                     {
-                        ss = getArea(publishmentSystemID, ParentID) + "-" + ss;
+                        area = getArea(publishmentSystemID, ParentID) + "-" + area;
                     }
                 }
                 rdr.Close();
             }
-            return ss;
+            return area;
         }
 
 
@@ -620,13 +620,13 @@ ORDER BY Taxis", TABLE_NAME);
             return arraylist;
         }
 
-        public ArrayList getChildArea(int parenID)
+        public ArrayList getChildArea(int parentID)
         {
             ArrayList arraylist = new ArrayList();
             string SQL_SELECT = string.Empty;
 
             SQL_SELECT = string.Format(@"SELECT * FROM {0} WHERE ParentID = {1} ORDER BY Taxis",
-                TABLE_NAME, parenID);
+                TABLE_NAME, parentID);
             using (IDataReader rdr = base.ExecuteReader(SQL_SELECT))
             {
                 while (rdr.Read())

@@ -59,7 +59,6 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
                     LearningClassifyInfo classify = DataProvider.LearningClassifyDAO.GetInfo(info.LearningClassifyID);
                     DataProvider.LearningClassifyDAO.UpdateContentNum(classify.PublishmentSystemID, info.LearningClassifyID, contentNum);
                     contentNum = this.GetCountByArea(info.LearningAreaID);
-                    DataProvider.LearningAreaDAO.GetInfo(info.LearningAreaID);
                     DataProvider.LearningAreaDAO.UpdateContentNum(classify.PublishmentSystemID, info.LearningAreaID, contentNum);
                 }
 
@@ -100,7 +99,6 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
             LearningClassifyInfo classify = DataProvider.LearningClassifyDAO.GetInfo(info.LearningClassifyID);
             DataProvider.LearningClassifyDAO.UpdateContentNum(classify.PublishmentSystemID, info.LearningClassifyID, contentNum);
             contentNum = this.GetCountByArea(info.LearningAreaID);
-            DataProvider.LearningAreaDAO.GetInfo(info.LearningAreaID);
             DataProvider.LearningAreaDAO.UpdateContentNum(classify.PublishmentSystemID, info.LearningAreaID, contentNum);
             //修改前的分类与区域
             DataProvider.LearningClassifyDAO.UpdateContentNum(classify.PublishmentSystemID, oldInfo.LearningClassifyID, this.GetCount(oldInfo.LearningClassifyID));
@@ -195,7 +193,6 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
                 classify = DataProvider.LearningClassifyDAO.GetInfo(info.LearningClassifyID);
                 DataProvider.LearningClassifyDAO.UpdateContentNum(classify.PublishmentSystemID, info.LearningClassifyID, contentNum);
                 contentNum = this.GetCountByArea(info.LearningAreaID);
-                DataProvider.LearningAreaDAO.GetInfo(info.LearningAreaID);
                 DataProvider.LearningAreaDAO.UpdateContentNum(classify.PublishmentSystemID, info.LearningAreaID, contentNum);
 
             }
@@ -214,7 +211,6 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
             LearningClassifyInfo classify = DataProvider.LearningClassifyDAO.GetInfo(info.LearningClassifyID);
             DataProvider.LearningClassifyDAO.UpdateContentNum(classify.PublishmentSystemID, info.LearningClassifyID, contentNum);
             contentNum = this.GetCountByArea(info.LearningAreaID);
-            DataProvider.LearningAreaDAO.GetInfo(info.LearningAreaID);
             DataProvider.LearningAreaDAO.UpdateContentNum(classify.PublishmentSystemID, info.LearningAreaID, contentNum);
         }
 
@@ -421,7 +417,7 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
         /// <summary>
         /// 根据分类、地区和关键字生成查询语句
         /// </summary>
-        public string GetSelectCommend(int publishmentSystemID, int learningClassifyID, string areaID, string keyword)
+        public string GetSelectCommand(int publishmentSystemID, int learningClassifyID, string areaID, string keyword)
         {
             string orderByString = " order by AddDate desc";
 
@@ -510,7 +506,7 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
         /// <summary>
         /// 搜索范围内所有内容
         /// </summary>
-        public ArrayList GetInfoList(int learningClassifyID, int areaPrentID, int areaID)
+        public ArrayList GetInfoList(int learningClassifyID, int areaParentID, int areaID)
         {
             StringBuilder builder = new StringBuilder();
 
@@ -522,19 +518,19 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
 
             if (areaID == 0)
             {
-                builder.Append($" AND (  LearningAreaID IN( SELECT ItemID FROM alraria_LearningArea WHERE ParentID= {areaPrentID}  ");
+                builder.Append($" AND (  LearningAreaID IN( SELECT ItemID FROM alraria_LearningArea WHERE ParentID= {areaParentID}  ");
                 if (learningClassifyID > 0)
                 {
                     builder.Append($" AND LearningClassifyID = {learningClassifyID}");
                 }
                 builder.Append(" )");
-                builder.Append($" or LearningAreaID in (SELECT ItemID FROM alraria_LearningArea WHERE ParentID in( SELECT ItemID FROM alraria_LearningArea WHERE ParentID= {areaPrentID} ");
+                builder.Append($" or LearningAreaID in (SELECT ItemID FROM alraria_LearningArea WHERE ParentID in( SELECT ItemID FROM alraria_LearningArea WHERE ParentID= {areaParentID} ");
                 if (learningClassifyID > 0)
                 {
                     builder.Append($" AND LearningClassifyID = {learningClassifyID}");
                 }
                 builder.Append(" ))");
-                builder.Append($"  or LearningAreaID=  {areaPrentID}");
+                builder.Append($"  or LearningAreaID=  {areaParentID}");
 
                 if (areaID > 0)
                 {
@@ -567,7 +563,7 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
         /// <summary>
         /// 搜索范围内所有内容
         /// </summary>
-        public ArrayList GetInfoListByPage(int learningClassifyID, int areaPrentID, int areaID,int pageNum,int pageIndex)
+        public ArrayList GetInfoListByPage(int learningClassifyID, int areaParentID, int areaID,int pageNum,int pageIndex)
         {
             StringBuilder builder = new StringBuilder();
 
@@ -579,13 +575,13 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
 
             if (areaID == 0)
             {
-                builder.Append($" AND (  LearningAreaID IN( SELECT ItemID FROM alraria_LearningArea WHERE ParentID= {areaPrentID}  ");
+                builder.Append($" AND (  LearningAreaID IN( SELECT ItemID FROM alraria_LearningArea WHERE ParentID= {areaParentID}  ");
                 if (learningClassifyID > 0)
                 {
                     builder.Append($" AND LearningClassifyID = {learningClassifyID}");
                 }
                 builder.Append(" )");
-                builder.Append($" or LearningAreaID in (SELECT ItemID FROM alraria_LearningArea WHERE ParentID in( SELECT ItemID FROM alraria_LearningArea WHERE ParentID= {areaPrentID}   ");
+                builder.Append($" or LearningAreaID in (SELECT ItemID FROM alraria_LearningArea WHERE ParentID in( SELECT ItemID FROM alraria_LearningArea WHERE ParentID= {areaParentID}   ");
                 if (learningClassifyID > 0)
                 {
                     builder.Append($" AND LearningClassifyID = {learningClassifyID}");
@@ -593,7 +589,7 @@ namespace AlraRia.CMS.Provider.Data.SqlServer
                 builder.Append(" )  ");
 
                 builder.Append(" )  ");
-                builder.Append($"  or LearningAreaID=  {areaPrentID}");
+                builder.Append($"  or LearningAreaID=  {areaParentID}");
 
                 if (areaID > 0)
                 {
