@@ -40,24 +40,24 @@ namespace AlraRia.CMS.BackgroundPages
             itemID = GetIntQueryString("ItemID");
             returnUrl = StringUtils.ValueFromUrl(GetQueryString("ReturnUrl"));
             learningCentreID = GetIntQueryString("LearningCentreID");
-            var infolightbox = DataProvider.LearningCentreDAO.GetContentInfo(this.learningCentreID);
+            var centreInfo = DataProvider.LearningCentreDAO.GetContentInfo(this.learningCentreID);
             pinfo = DataProvider.LearningClassifyDAO.GetFirstInfo();
             if (!IsPostBack)
             {
                 BreadCrumbConsole("Learning", "添加学习中心", "platform_learningCentre");
                 if (learningCentreID > 0)
                 {
-                    TreeManager.AddListItems(ddlLearningClassifyID.Items, PublishmentSystemID, infolightbox.LearningClassifyID, true, true, "LearningClassify");
-                    TreeManager.AddListItemsByClassify(ddlAreaID.Items, PublishmentSystemID, infolightbox.LearningClassifyID, true, true, "LearningArea", infolightbox.LearningClassifyID, 0);
-                    ControlUtils.SelectListItems(ddlLearningClassifyID, infolightbox.LearningClassifyID.ToString());
-                    tbLearningCentreName.Text = infolightbox.LearningCentreName;
-                    ControlUtils.SelectListItems(ddlAreaID, infolightbox.LearningAreaID.ToString());
-                    tbLearningCentreAddress.Text = infolightbox.LearningCentreAddress;
-                    tbPhone.Text = infolightbox.Phone;
-                    tbExplain.Text = infolightbox.Explain;
-                    tbLatitude.Text = infolightbox.Latitude.ToString();
-                    tbLongitude.Text = infolightbox.Longitude.ToString();
-                    tbLogoUrl.Text = infolightbox.LogoUrl;
+                    TreeManager.AddListItems(ddlLearningClassifyID.Items, PublishmentSystemID, centreInfo.LearningClassifyID, true, true, "LearningClassify");
+                    TreeManager.AddListItemsByClassify(ddlAreaID.Items, PublishmentSystemID, centreInfo.LearningClassifyID, true, true, "LearningArea", centreInfo.LearningClassifyID, 0);
+                    ControlUtils.SelectListItems(ddlLearningClassifyID, centreInfo.LearningClassifyID.ToString());
+                    tbLearningCentreName.Text = centreInfo.LearningCentreName;
+                    ControlUtils.SelectListItems(ddlAreaID, centreInfo.LearningAreaID.ToString());
+                    tbLearningCentreAddress.Text = centreInfo.LearningCentreAddress;
+                    tbPhone.Text = centreInfo.Phone;
+                    tbExplain.Text = centreInfo.Explain;
+                    tbLatitude.Text = centreInfo.Latitude;
+                    tbLongitude.Text = centreInfo.Longitude;
+                    tbLogoUrl.Text = centreInfo.LogoUrl;
                 }
                 else
                 {

@@ -27,12 +27,12 @@ namespace AlraRia.CMS.BackgroundPages
             {
                 if (GetQueryString("Subtract") != null || GetQueryString("Add") != null)
                 {
-                    int channelID = int.Parse(GetQueryString("ItemID"));
-                    if (PublishmentSystemID != channelID)
+                    int itemID = int.Parse(GetQueryString("ItemID"));
+                    if (PublishmentSystemID != itemID)
                     {
-                        bool isSubtract = (GetQueryString("Subtract") == null) ? false : true;
-                        DataProvider.LearningClassifyDAO.UpdateTaxis(PublishmentSystemID, channelID, isSubtract);
-                        StringUtility.AddLog(PublishmentSystemID, channelID, 0, "分类排序" + ((isSubtract) ? "上升" : "下降"), string.Format("分类:{0}", DataProvider.LearningClassifyDAO.GetItemName(PublishmentSystemID, channelID)));
+                        bool isSubtract = GetQueryString("Subtract") != null;
+                        DataProvider.LearningClassifyDAO.UpdateTaxis(PublishmentSystemID, itemID, isSubtract);
+                        StringUtility.AddLog(PublishmentSystemID, itemID, 0, "分类排序" + ((isSubtract) ? "上升" : "下降"), string.Format("分类:{0}", DataProvider.LearningClassifyDAO.GetItemName(PublishmentSystemID, itemID)));
                         PageUtils.Redirect(PageUtils.GetCMSUrl(string.Format("console_learningClassify.aspx?PublishmentSystemID={0}", PublishmentSystemID)));
                     }
                 }
@@ -46,8 +46,8 @@ namespace AlraRia.CMS.BackgroundPages
                     DataProvider.LearningClassifyDAO.Delete(itemID);
                 }
                 int countLearningCentre = DataProvider.LearningCentreDAO.GetCount();
-                var Info = DataProvider.LearningClassifyDAO.GetFirstInfo();
-                DataProvider.LearningClassifyDAO.UpdateContentNum(PublishmentSystemID, Info.ItemID, countLearningCentre);
+                var firstInfo = DataProvider.LearningClassifyDAO.GetFirstInfo();
+                DataProvider.LearningClassifyDAO.UpdateContentNum(PublishmentSystemID, firstInfo.ItemID, countLearningCentre);
                 SuccessMessage("分类删除成功！");
             }
             if (!IsPostBack)
@@ -79,9 +79,6 @@ namespace AlraRia.CMS.BackgroundPages
 
         private void ButtonPreLoad()
         {
-            NameValueCollection attributes = new NameValueCollection();
-            string valueCollection = string.Empty;
-
             //AddChannel
             PlaceHolder_AddChannel.Visible = true;
             if (this.PlaceHolder_AddChannel.Visible)

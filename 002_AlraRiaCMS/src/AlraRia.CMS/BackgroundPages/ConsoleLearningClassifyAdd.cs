@@ -26,7 +26,7 @@ namespace AlraRia.CMS.BackgroundPages
             itemID = GetIntQueryString("ItemID");
             returnUrl = StringUtils.ValueFromUrl(GetQueryString("ReturnUrl"));
             string parentItemID = GetQueryString("parentItemID");
-            var infolightbox = DataProvider.LearningClassifyDAO.GetInfo(itemID);
+            var classifyInfo = DataProvider.LearningClassifyDAO.GetInfo(itemID);
             if (!IsPostBack)
             {
                 BreadCrumbConsole("Learning", "添加分类", "platform_learningCentre");
@@ -36,21 +36,21 @@ namespace AlraRia.CMS.BackgroundPages
 
                 if (itemID > 0)
                 {
-                    ItemName.Text = infolightbox.ItemName;
-                    ItemIndexName.Text = infolightbox.ItemIndexName;
-                    ControlUtils.SelectListItems(ParentItemID, string.IsNullOrEmpty(parentItemID)? infolightbox.ParentID.ToString() :parentItemID);
+                    ItemName.Text = classifyInfo.ItemName;
+                    ItemIndexName.Text = classifyInfo.ItemIndexName;
+                    ControlUtils.SelectListItems(ParentItemID, string.IsNullOrEmpty(parentItemID)? classifyInfo.ParentID.ToString() :parentItemID);
                 }
             }
         }
 
         public void ParentItemID_SelectedIndexChanged(object sender, EventArgs e)
         {
-            int theParentItemIDr = TranslateUtils.ToInt(ParentItemID.SelectedValue);
-            if (theParentItemIDr == 0)
+            int parentItemID = TranslateUtils.ToInt(ParentItemID.SelectedValue);
+            if (parentItemID == 0)
             {
-                theParentItemIDr = this.itemID;
+                parentItemID = this.itemID;
             }
-            PageUtils.Redirect(GetRedirectUrl(PublishmentSystemID, TranslateUtils.ToInt(GetQueryString("itemID")), theParentItemIDr, GetQueryString("ReturnUrl")));
+            PageUtils.Redirect(GetRedirectUrl(PublishmentSystemID, TranslateUtils.ToInt(GetQueryString("itemID")), parentItemID, GetQueryString("ReturnUrl")));
         }
 
         public static string GetRedirectUrl(int publishmentSystemID, int itemID, int parentID, string returnUrl)

@@ -44,7 +44,7 @@ namespace AlraRia.CMS.BackgroundPages.Modal
 
         public override void Submit_OnClick(object sender, EventArgs e)
         {
-            bool isUp = (this.TaxisType.SelectedValue == "Up") ? true : false;
+            bool isUp = this.TaxisType.SelectedValue == "Up";
             int taxisNum = int.Parse(this.TaxisNum.Text);
             if (!isUp)
             {
