@@ -183,12 +183,9 @@ namespace AlraRia.CMS.BackgroundPages
             LearningAreaInfo learningAreaInfo = DataProvider.LearningAreaDAO.GetInfoByNew(itemID);
             Literal ltlHtml = e.Item.FindControl("ltlHtml") as Literal;
 
-            string linkUrl = string.Empty;
-            string redirectUrl = string.Empty;
-
             NameValueCollection additional = new NameValueCollection();
-            additional.Add("LinkUrl", linkUrl);
-            additional.Add("RedirectUrl", redirectUrl);
+            additional.Add("LinkUrl", string.Empty);
+            additional.Add("RedirectUrl", string.Empty);
             additional.Add("returnUrl", PageUtils.GetCMSUrl(string.Format("console_learningArea.aspx?PublishmentSystemID={0}&LearningClassifyID={1}", PublishmentSystemID, learningClassifyID)));
             additional.Add("upLink", "console_learningArea.aspx");
             additional.Add("downLink", "console_learningArea.aspx");

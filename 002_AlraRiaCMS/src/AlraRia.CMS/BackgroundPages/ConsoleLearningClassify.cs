@@ -117,11 +117,9 @@ namespace AlraRia.CMS.BackgroundPages
 
             Literal ltlHtml = e.Item.FindControl("ltlHtml") as Literal;
 
-            string linkUrl = string.Empty;
-            string redirectUrl = string.Empty;
             NameValueCollection attributes = new NameValueCollection();
-            attributes.Add("LinkUrl", linkUrl);
-            attributes.Add("RedirectUrl", redirectUrl);
+            attributes.Add("LinkUrl", string.Empty);
+            attributes.Add("RedirectUrl", string.Empty);
             attributes.Add("returnUrl", PageUtils.GetCMSUrl(string.Format("console_learningClassify.aspx?PublishmentSystemID={0}", PublishmentSystemID)));
             attributes.Add("upLink", "console_learningClassify.aspx");
             attributes.Add("downLink", "console_learningClassify.aspx");

@@ -599,14 +599,14 @@ ORDER BY Taxis", TABLE_NAME);
             ArrayList arraylist = new ArrayList();
             string SQL_SELECT = string.Empty;
 
-            string ckList = "";
+            string classifyWhere = "";
             if (LearningClassifyID > 0)
             {
-                ckList = " and LearningClassifyID = " + LearningClassifyID;
+                classifyWhere = " and LearningClassifyID = " + LearningClassifyID;
             }
 
             SQL_SELECT = string.Format(@"SELECT * FROM {0} WHERE ParentID=0 {1} ORDER BY Taxis",
-                TABLE_NAME, ckList);
+                TABLE_NAME, classifyWhere);
             using (IDataReader rdr = base.ExecuteReader(SQL_SELECT))
             {
                 while (rdr.Read())
